@@ -383,5 +383,15 @@ namespace TORSATRA.SnapSchedule.SDK
         {
             get { return reportDataManager; }
         }
+
+        public AppUserDataManager AppUserDataManager
+        {
+            get { return appUserDataManager; }
+        }
+
+        public AppUserRoleDataManager AppUserRoleDataManager
+        {
+            get { return appUserRoleDataManager; }
+        }
     }
 }

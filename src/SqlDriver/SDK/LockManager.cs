@@ -75,6 +75,10 @@ namespace TORSATRA.SqlDriver.SDK
                     // Read in both outcomes. On success this returns our own name. On failure it
                     // returns the name of the other holder.
                     lockedUserName = ReadLock(filename);
+                    // A refused lock keeps no file name, so disposing this manager leaves the
+                    // holder's lock file in place.
+                    if (!Result)
+                        filename = string.Empty;
                     }
                 }
             catch (Exception Ex)

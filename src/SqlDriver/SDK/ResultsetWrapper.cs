@@ -7,7 +7,6 @@ namespace TORSATRA.SqlDriver.SDK
 
     using TORSATRA.Framework.SDK;
     using TORSATRA.Framework.SDK.Schema;
-    using TORSATRA.SqlDriver.SDK.Schema;
 
     /// <summary>Wraps the resultset</summary>
     internal class ResultsetWrapper : IDisposable

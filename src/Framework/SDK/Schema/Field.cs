@@ -42,19 +42,20 @@ namespace TORSATRA.Framework.SDK.Schema
         }
 
         /// <summary>
-        /// Length defaults to 0 in the shorter overloads and means that no length is given. Those
-        /// overloads also allow nulls and set no key flags.
+        /// IsNullable, IsForeignKey and IsIdentity set AllowDBNull, IsForeignKeyMember and
+        /// IsPrimaryKeyMember. A length of 0 means that no length is given. Omitted arguments
+        /// default, as in the shorter overloads, to no length, nulls allowed and no key flags.
         /// </summary>
-        internal Field(string tableName, string name, SqlDbType sqlDbType, Type type, int length, bool allowDBNull, bool isForeignKeyMember, bool isPrimaryKeyMember)
+        internal Field(string tableName, string name, SqlDbType sqlDbType, Type type, int length = 0, bool IsNullable = true, bool IsForeignKey = false, bool IsIdentity = false)
         {
             this.TableName = tableName;
             this.Name = name;
             this.Length = length;
             this.SqlDbType = sqlDbType;
             this.Type = type;
-            this.AllowDBNull = allowDBNull;
-            this.IsForeignKeyMember = isForeignKeyMember;
-            this.IsPrimaryKeyMember = isPrimaryKeyMember;
+            this.AllowDBNull = IsNullable;
+            this.IsForeignKeyMember = IsForeignKey;
+            this.IsPrimaryKeyMember = IsIdentity;
         }
 
         /// <summary>

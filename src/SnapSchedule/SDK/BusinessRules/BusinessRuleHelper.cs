@@ -5,7 +5,6 @@ using TORSATRA.Framework.SDK;
 using TORSATRA.Framework.SDK.Localization;
 using TORSATRA.SnapSchedule.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessRules;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.ExceptionRequests;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo;

@@ -3,14 +3,10 @@
 using System;
 using System.Collections.Generic;
 using TORSATRA.Framework.SDK;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.Reports;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.AccountType;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.TimepointRules;
 using TORSATRA.SnapSchedule.SDK.BusinessRules;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.OpenShiftRequests;
 
 #endregion
 

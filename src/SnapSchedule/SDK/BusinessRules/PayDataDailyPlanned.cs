@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using TORSATRA.Framework.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.PlanningInfo;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.LocationInfo;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessRules
 {

@@ -4,7 +4,6 @@ using TORSATRA.Framework.SDK;
 using TORSATRA.SnapSchedule.SDK.Exceptions;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
-using TORSATRA.SnapSchedule.SDK.Extensions.Rules;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessRules
 {

@@ -2,7 +2,6 @@ using TORSATRA.SnapSchedule.SDK.BusinessEntities;
 using TORSATRA.SnapSchedule.SDK.Schema;
 
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.Security;
 
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessRules

@@ -9,7 +9,6 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessRules
 	using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
 	using TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo;
 	using TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo;
-	using TORSATRA.SnapSchedule.SDK.DataAccessLayer;
 	
 	/// <summary>
 	/// Provides validation rules for shift assignments.

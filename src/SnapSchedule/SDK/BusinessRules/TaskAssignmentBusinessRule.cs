@@ -2,16 +2,9 @@ using System;
 using System.Collections.Generic;
 using TORSATRA.Framework.SDK;
 using TORSATRA.Framework.SDK.Localization;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.AccountType;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.LocationInfo;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.Reports;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.ScheduleInfo;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.ScheduleRequirements;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.SkillInfo;
-using TORSATRA.SnapSchedule.SDK.Enumerators.EmployeeInfo;
 using System.Drawing;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessRules

@@ -209,14 +209,14 @@ namespace TORSATRA.SnapSchedule.SDK.ReportExtensions
 			record.IsOffDay = employee.FindAvailabilityDateRanges(date).Count == 0;
 			// For recorded data, scheduled time off and on-call assignments still count as
 			// activity, because they exist only in the planned data.
-			record.HasActivities |= (payDataType == PayDataType.PlannedPayData) ? plannedPayData.HasActivities : (recordedPayData.HasActivities || plannedPayData.TimeOffSchedules.Count > 0 || plannedPayData.OnCallShiftAssignments.Count > 0);
+			record.HasActivities |= (payDataType == PayDataType.Planned) ? plannedPayData.HasActivities : (recordedPayData.HasActivities || plannedPayData.TimeOffSchedules.Count > 0 || plannedPayData.OnCallShiftAssignments.Count > 0);
 			// Recorded days count punches rather than shift assignments.
-			record.AssignedShifts += (payDataType == PayDataType.PlannedPayData) ? plannedPayData.AssociatedWorkShiftAssignments.Count : (recordedPayData.AssociatedPunches.Count);
+			record.AssignedShifts += (payDataType == PayDataType.Planned) ? plannedPayData.AssociatedWorkShiftAssignments.Count : (recordedPayData.AssociatedPunches.Count);
 			// On-call, time off and their costs always come from planned data, whichever pay data
 			// type was asked for.
 			record.OnCallShifts += plannedPayData.AssociatedOnCallShiftAssignments.Count;
-			record.RegularWorkHours += (payDataType == PayDataType.PlannedPayData) ? plannedPayData.RegularWorkHours : recordedPayData.RegularWorkHours;
-			var overtimePayData = (payDataType == PayDataType.PlannedPayData) ? dailyPayData.Planned.OvertimePayData : dailyPayData.Recorded.OvertimePayData;
+			record.RegularWorkHours += (payDataType == PayDataType.Planned) ? plannedPayData.RegularWorkHours : recordedPayData.RegularWorkHours;
+			var overtimePayData = (payDataType == PayDataType.Planned) ? dailyPayData.Planned.OvertimePayData : dailyPayData.Recorded.OvertimePayData;
 			int dailyLimitOvertimeDuration = 0;
 			// The overtime duration arrays are summed into one duration per kind before the single
 			// conversion to hours.
@@ -232,22 +232,22 @@ namespace TORSATRA.SnapSchedule.SDK.ReportExtensions
 			record.DailyLimitOvertimeHours += Formatter.DurationToHours(dailyLimitOvertimeDuration);
 			record.PeriodLimitOvertimeHours += Formatter.DurationToHours(periodLimitOvertimeDuration);
 			record.TotalOvertimeHours += overtimePayData.OvertimeWorkHours;
-			record.TotalWorkHours += (payDataType == PayDataType.PlannedPayData) ? plannedPayData.TotalWorkHours : recordedPayData.TotalWorkHours;
+			record.TotalWorkHours += (payDataType == PayDataType.Planned) ? plannedPayData.TotalWorkHours : recordedPayData.TotalWorkHours;
 			record.OnCallHours += plannedPayData.TotalOnCallHours;
 			record.PaidTimeOffHours += plannedPayData.TotalPaidTimeOffHours;
 			record.UnpaidTimeOffHours += plannedPayData.TotalUnpaidTimeOffHours;
-			var regularPayData = (payDataType == PayDataType.PlannedPayData) ? plannedPayData.RegularPayData : recordedPayData.RegularPayData;
+			var regularPayData = (payDataType == PayDataType.Planned) ? plannedPayData.RegularPayData : recordedPayData.RegularPayData;
 			record.RegularWorkAtRegularRateCost += regularPayData.PayAtRegularRate;
 			record.RegularWorkShiftPremiumCost += regularPayData.ShiftPremiumPay;
-			record.RegularWorkLaborCost += (payDataType == PayDataType.PlannedPayData) ? plannedPayData.RegularPay : recordedPayData.RegularPay;
-			record.OvertimeWorkLaborCost += (payDataType == PayDataType.PlannedPayData) ? plannedPayData.OvertimePay : recordedPayData.OvertimePay;
-			record.TotalWorkLaborCost += (payDataType == PayDataType.PlannedPayData) ? plannedPayData.TotalWorkPay : recordedPayData.TotalWorkPay;
+			record.RegularWorkLaborCost += (payDataType == PayDataType.Planned) ? plannedPayData.RegularPay : recordedPayData.RegularPay;
+			record.OvertimeWorkLaborCost += (payDataType == PayDataType.Planned) ? plannedPayData.OvertimePay : recordedPayData.OvertimePay;
+			record.TotalWorkLaborCost += (payDataType == PayDataType.Planned) ? plannedPayData.TotalWorkPay : recordedPayData.TotalWorkPay;
 			record.OnCallCost += plannedPayData.OnCallPay;
 			record.PaidTimeOffCost += plannedPayData.TimeOffPay;
-			record.TotalCost += (payDataType == PayDataType.PlannedPayData) ? plannedPayData.TotalPay : recordedPayData.TotalPay;
+			record.TotalCost += (payDataType == PayDataType.Planned) ? plannedPayData.TotalPay : recordedPayData.TotalPay;
 			// A pending punch-out only applies to recorded data. Once any day sets it, a summary
 			// record keeps it true.
-			record.PunchOutPending |= (payDataType != PayDataType.PlannedPayData) && recordedPayData.PunchOutPending;
+			record.PunchOutPending |= (payDataType != PayDataType.Planned) && recordedPayData.PunchOutPending;
 		}
 
 		/// <summary>

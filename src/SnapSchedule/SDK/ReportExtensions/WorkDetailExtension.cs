@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using TORSATRA.Framework.SDK;
 using TORSATRA.Framework.SDK.Localization;
-using TORSATRA.Framework.SDK.Settings;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo;
 using TORSATRA.SnapSchedule.SDK.BusinessRules;
@@ -207,7 +206,7 @@ namespace TORSATRA.SnapSchedule.SDK.ReportExtensions {
 
 			PayData payData = new PayData(session, new DateRange(startDate, endDate));
 			switch (payDataType) {
-				case PayData.PayDataType.ShiftAssignments:
+				case PayData.PayDataType.Planned:
 					foreach (ShiftAssignment shiftAssignment in payData.GetShiftAssignments(new DateRange(startDate, endDate))) {
 						// On-call assignments are left out of the work detail report.
 						if (shiftAssignment.IsOnCall) {

@@ -499,7 +499,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
 			if (success)
 			{
 				this.WriteResultset(resultset, entity);
-				int id;
+				int id = 0;
 				success = success && resultset.SaveNewRecord(out id);
 				if (success)
 				{

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.BusinessEntities;
-using TORSATRA.Framework.SDK.BusinessEntities.Collections;
 using TORSATRA.Framework.SDK.Schema;
 using TORSATRA.SqlDriver.SDK;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Principal;
 using TORSATRA.Framework.SDK;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.PersonInfo;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SqlDriver.SDK;
 

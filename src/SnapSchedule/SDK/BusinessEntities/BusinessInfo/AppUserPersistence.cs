@@ -6,7 +6,6 @@ using System.Data.SqlServerCe;
 using TORSATRA.Framework.SDK;
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.SnapSchedule.SDK;
-using TORSATRA.SnapSchedule.SDK.Schema;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
 

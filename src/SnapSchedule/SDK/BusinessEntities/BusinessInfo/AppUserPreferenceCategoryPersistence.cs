@@ -4,10 +4,7 @@ using System.Data;
 using System.Data.SqlServerCe;
 
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.Storage;
 using TORSATRA.Framework.SDK.Schema;
-using TORSATRA.Framework.SDK.BusinessEntities;
-using TORSATRA.Framework.SDK.Bricks;
 
 using TORSATRA.SqlDriver.SDK;
 

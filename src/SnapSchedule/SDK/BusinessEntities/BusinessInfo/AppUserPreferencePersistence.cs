@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-using TORSATRA.Common;
-using TORSATRA.Framework.SDK.ValueObjects;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.Framework.SDK;
 using TORSATRA.Framework.SDK.Schema;
 using TORSATRA.SnapSchedule.SDK.Schema;
-using TORSATRA.SnapSchedule.SDK.ValueObjects;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.Reports;
 using AppUserPreferenceSchema = TORSATRA.SnapSchedule.SDK.Schema.AppUserPreference;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo

@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.Localization.Resources.General;
-using TORSATRA.Framework.SDK.Logging;
-using TORSATRA.Framework.SDK.Types;
-using TORSATRA.Framework.SDK.Utility;
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.SnapSchedule.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
-using TORSATRA.SnapSchedule.SDK.Localization.Resources.BusinessEntities;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.Utility;
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.SnapSchedule.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
@@ -261,7 +260,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                 appUserRole = new AppUserRole();
 
                 // If no record matches the ID, the empty entity created above is returned.
-                if (localResultset.SeekRecord(new object[] { id }))
+                if (localResultset.SeekRecord(id))
                 {
                     ReadResultset(appUserRole, connection, localResultset);
                     appUserRole.IsDirty = false;
@@ -436,7 +435,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 
             // A record that is not found is treated as success. Nothing is deleted and the cache
             // is left as it is.
-            if (localResultset.SeekRecord(new object[] { entity.ID }))
+            if (localResultset.SeekRecord(entity.ID))
             {
                 success &= localResultset.Delete();
 
@@ -517,7 +516,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
             ResultsetWrapper localResultset = GetResultset(connection);
 
             // An ID that is not found makes the update return false without writing anything.
-            success &= localResultset.SeekRecord(new object[] { entity.ID });
+            success &= localResultset.SeekRecord(entity.ID);
             if (success)
             {
                 WriteResultset(localResultset, entity);

@@ -7,7 +7,6 @@ using TORSATRA.Framework.SDK;
 using TORSATRA.Framework.SDK.Schema;
 using TORSATRA.SnapSchedule;
 using TORSATRA.SnapSchedule.SDK;
-using TORSATRA.SnapSchedule.SDK.Schema;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SqlDriver.SDK;
 

@@ -2,23 +2,10 @@ using System;
 using System.Data.SqlServerCe;
 using System.Windows.Forms;
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.Bricks;
 using TORSATRA.SqlDriver.SDK;
-using TORSATRA.Framework.SDK.Security;
-using TORSATRA.Framework.SDK.BusinessEntities;
 using TORSATRA.SnapSchedule.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
-using TORSATRA.SnapSchedule.SDK.Schema;
-using TORSATRA.SnapSchedule.SDK.Controls.EntityTable;
-using TORSATRA.SnapSchedule.SDK.Controls.TextField;
-using TORSATRA.SnapSchedule.SDK.Controls.EntityTable.Specialized;
-using TORSATRA.SnapSchedule.SDK.Controls.ComboList;
-using TORSATRA.SnapSchedule.SDK.Controls.ComboList.Specialized;
-using TORSATRA.SnapSchedule.SDK.Controls.EntityView;
-using TORSATRA.SnapSchedule.SDK.Controls.GridList;
-using TORSATRA.SnapSchedule.SDK.Controls.GridList.Specialized;
-using TORSATRA.SnapSchedule.SDK.Controls.SearchForm.Specialized;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 {

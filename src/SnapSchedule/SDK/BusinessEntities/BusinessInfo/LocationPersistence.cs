@@ -7,7 +7,6 @@ using TORSATRA.Framework.SDK.Schema;
 using TORSATRA.SqlDriver.SDK;
 
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
-using TORSATRA.SnapSchedule.SDK.Schema;
 
 using System.Runtime.CompilerServices;
 

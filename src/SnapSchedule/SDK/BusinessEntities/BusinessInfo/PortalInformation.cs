@@ -1,13 +1,8 @@
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.Localization.Resources.General;
-using TORSATRA.Framework.SDK.Logging;
 using TORSATRA.Framework.SDK.Schema;
-using TORSATRA.Framework.SDK.Types;
-using TORSATRA.Framework.SDK.Utility;
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.SnapSchedule.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
-using TORSATRA.SnapSchedule.SDK.Localization.Resources.BusinessEntities;
 using TORSATRA.SnapSchedule.SDK.Schema;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo

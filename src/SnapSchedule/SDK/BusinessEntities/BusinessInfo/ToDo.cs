@@ -12,7 +12,6 @@ using System.Windows.Forms;
 
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.Framework.SDK;
-using TORSATRA.SnapSchedule.SDK.Schema;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
 

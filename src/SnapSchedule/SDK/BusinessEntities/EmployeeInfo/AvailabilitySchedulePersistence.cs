@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlServerCe;
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.BusinessRules;
 using TORSATRA.Framework.SDK.Schema;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
-using TORSATRA.SnapSchedule.SDK.CommandAndQueries.EmployeeInfo;
 using TORSATRA.SnapSchedule.SDK.Schema;
 using TORSATRA.SqlDriver.SDK;
 

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using TORSATRA.Framework.SDK;
 using TORSATRA.Framework.SDK.Schema;
-using TORSATRA.Framework.SDK.SnapBusinessObjects;
 using TORSATRA.SnapSchedule.SDK.Schema;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
-using TORSATRA.SharedDal.SDK;
-using TORSATRA.SharedDal.SDK.BusinessEntities;
 using TORSATRA.SqlDriver.SDK;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo

@@ -2,11 +2,9 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.Security;
 using TORSATRA.Framework.SDK.Schema;
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.SnapSchedule.SDK;
-using TORSATRA.SnapSchedule.SDK.Schema;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo;
 
@@ -135,7 +133,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
             }
 
             // If we've already created the dictionary, return it.
-            if (!(resultset == null || resultset.IsClosed || dictionary == null))
+            if (!(this.resultset == null || this.resultset.IsClosed || dictionary == null))
             {
                 return dictionary;
             }

@@ -5,8 +5,6 @@ using TORSATRA.Framework.SDK;
 using TORSATRA.Framework.SDK.Schema;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SnapSchedule.SDK.Exceptions;
-using TORSATRA.SnapSchedule.SDK.Preferences;
-using TORSATRA.SnapSchedule.SDK.Schema;
 using TORSATRA.SqlDriver.SDK;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo

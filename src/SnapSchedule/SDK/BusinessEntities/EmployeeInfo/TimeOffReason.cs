@@ -4,7 +4,6 @@ using System.Data;
 using TORSATRA.SqlDriver.SDK;
 using System.Drawing;
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.StandardInterfaces;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SnapSchedule.SDK.Schema;
 

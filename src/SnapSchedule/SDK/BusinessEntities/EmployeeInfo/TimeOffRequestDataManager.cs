@@ -6,9 +6,7 @@ using System.Data;
 using TORSATRA.Framework.SDK;
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.SchedulingDecorators;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo;
-using TORSATRA.SnapSchedule.SDK.BusinessLogic;
 using TORSATRA.SnapSchedule.SDK.Schema;
 #endregion
 

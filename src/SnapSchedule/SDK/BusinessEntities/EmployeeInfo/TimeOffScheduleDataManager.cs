@@ -4,7 +4,6 @@ using System.Data;
 using TORSATRA.Framework.SDK;
 using TORSATRA.Framework.SDK.Schema;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
-using TORSATRA.SharedDal.SDK.BusinessEntities;
 using TORSATRA.SqlDriver.SDK;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using TORSATRA.Framework.SDK;
 using TORSATRA.Framework.SDK.Schema;
-using TORSATRA.Framework.SDK.StandardInterfaces;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SnapSchedule.SDK.Schema;
 using TORSATRA.SqlDriver.SDK;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.System;
 using TORSATRA.Framework.SDK.Schema;
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.SnapSchedule.SDK.Schema;

@@ -1,14 +1,10 @@
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.Entities;
-using TORSATRA.Framework.SDK.Entities.DataManagers;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc;
 using TORSATRA.SnapSchedule.SDK.Schema;
 using TORSATRA.SqlDriver.SDK;
-using TORSATRA.IO.SDK;
 using System.Data;
 using System.Data.Common;
-using TORSATRA.Persistence.SDK;
 
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using TORSATRA.Framework.SDK;
 using TORSATRA.Framework.SDK.Schema;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.Security;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.AuditTrailInfo;
 using TORSATRA.SqlDriver.SDK;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc

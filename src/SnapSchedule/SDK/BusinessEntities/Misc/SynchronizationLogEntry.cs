@@ -4,8 +4,6 @@ using System;
 using System.Windows.Forms;
 
 using TORSATRA.SnapSchedule.SDK;
-using TORSATRA.SnapSchedule.SDK.Validation;
-using TORSATRA.SnapSchedule.SDK.Serialization;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 
 #endregion

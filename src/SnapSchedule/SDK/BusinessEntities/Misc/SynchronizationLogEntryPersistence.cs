@@ -4,10 +4,7 @@ using System.Collections.Generic;
 
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.Logging;
 using TORSATRA.Framework.SDK.Schema;
-using TORSATRA.SnapSchedule.SDK.Resources;
-using TORSATRA.SnapSchedule.SDK.Definitions;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc;

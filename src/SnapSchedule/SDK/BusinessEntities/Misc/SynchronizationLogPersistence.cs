@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using TORSATRA.Framework.Debugging;
-using TORSATRA.Framework.Diagnostics;
 using TORSATRA.Framework.SDK;
 using TORSATRA.Framework.SDK.Schema;
 using TORSATRA.SqlDriver.SDK;

@@ -5,7 +5,6 @@ using System.Data;
 using TORSATRA.Framework.SDK;
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
-using TORSATRA.SnapSchedule.SDK.Schema;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo

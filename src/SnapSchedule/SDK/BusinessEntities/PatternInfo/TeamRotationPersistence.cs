@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.Entities;
-using TORSATRA.Framework.SDK.Entities.PersistenceObjects;
-using TORSATRA.Persistence.SDK;
-using TORSATRA.IO.SDK;
 using System;
 using System.Data;
 using System.Data.Common;
 using TORSATRA.SqlDriver.SDK;
-using TORSATRA.SqlDriver.SDK.Exceptions;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SnapSchedule.SDK.Schema;
 

@@ -5,7 +5,6 @@ using TORSATRA.Framework.SDK;
 using TORSATRA.Framework.SDK.Schema;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.ScheduleInfo;
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 

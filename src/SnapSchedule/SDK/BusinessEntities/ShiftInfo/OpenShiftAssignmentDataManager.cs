@@ -7,7 +7,6 @@ using TORSATRA.SqlDriver.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo;
-using TORSATRA.SnapSchedule.SDK.Schema;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 {

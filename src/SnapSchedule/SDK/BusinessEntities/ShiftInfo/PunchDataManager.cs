@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using TORSATRA.Framework.Debugging;
-using TORSATRA.Framework.Diagnostics;
 using TORSATRA.Framework.SDK;
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.SnapSchedule.SDK.Schema;
@@ -38,10 +36,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
             {
                 Dictionary<int, List<PunchEntry>> dictionary = new Dictionary<int, List<PunchEntry>>();
 
-                string safeSql = "SELECT * FROM " +  Schema.PunchEntry.Source +
-                    " WHERE " + Schema.PunchEntry.Source + "." + Schema.PunchEntry.DateOffset.Brand + " >= @startDateOffset " +
-                    " AND " + Schema.PunchEntry.Source + "." + Schema.PunchEntry.DateOffset.Brand + " <= @endDateOffset " +
-                    " ORDER BY " + Schema.PunchEntry.Source + "." + Schema.PunchEntry.DateOffset.Brand;
+                string safeSql = "SELECT * FROM " +  Schema.PunchEntry.DatabaseTableName +
+                    " WHERE " + Schema.PunchEntry.DatabaseTableName + "." + Schema.PunchEntry.DateOffset.Name + " >= @startDateOffset " +
+                    " AND " + Schema.PunchEntry.DatabaseTableName + "." + Schema.PunchEntry.DateOffset.Name + " <= @endDateOffset " +
+                    " ORDER BY " + Schema.PunchEntry.DatabaseTableName + "." + Schema.PunchEntry.DateOffset.Name;
                 CommandWrapper command = Sql.CreateCommand(safeSql, connection);
                 Sql.SetParameter(command, "@startDateOffset", Schema.PunchEntry.DateOffset, DateRange.DateToDaysOffset(startDate));
                 Sql.SetParameter(command, "@endDateOffset", Schema.PunchEntry.DateOffset, DateRange.DateToDaysOffset(endDate));
@@ -87,21 +85,21 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 
                 List<Punch> list = new List<Punch>();
 
-                string safeSql = "SELECT * FROM " + Schema.Punch.Source +
-                    " WHERE " + Schema.Punch.Source + "." + Schema.Punch.SnapshotAssignmentDate.Brand + " >= @startDate " +
-                    " AND " + Schema.Punch.Source + "." + Schema.Punch.SnapshotAssignmentDate.Brand + " <= @endDate ";
+                string safeSql = "SELECT * FROM " + Schema.Punch.DatabaseTableName +
+                    " WHERE " + Schema.Punch.DatabaseTableName + "." + Schema.Punch.SnapshotAssignmentDate.Name + " >= @startDate " +
+                    " AND " + Schema.Punch.DatabaseTableName + "." + Schema.Punch.SnapshotAssignmentDate.Name + " <= @endDate ";
                 // The clause and its parameter below are added under the same test. Keep the two
                 // in step, or the command holds a parameter with no placeholder, or a placeholder
                 // with no value.
                 if (employeeID > 0)
                 {
-                    safeSql += " AND " + Schema.Punch.Source + "." + Schema.Punch.EmployeeID.Brand + " = @employeeID ";
+                    safeSql += " AND " + Schema.Punch.DatabaseTableName + "." + Schema.Punch.EmployeeID.Name + " = @employeeID ";
                 }
                 if (shiftID > 0)
                 {
-                    safeSql += " AND " + Schema.Punch.Source + "." + Schema.Punch.ShiftID.Brand + " = @shiftID ";
+                    safeSql += " AND " + Schema.Punch.DatabaseTableName + "." + Schema.Punch.ShiftID.Name + " = @shiftID ";
                 }
-                safeSql += " ORDER BY " + Schema.Punch.Source + "." + Schema.Punch.SnapshotAssignmentDate.Brand;
+                safeSql += " ORDER BY " + Schema.Punch.DatabaseTableName + "." + Schema.Punch.SnapshotAssignmentDate.Name;
                 CommandWrapper command = Sql.CreateCommand(safeSql, connection);
                 Sql.SetParameter(command, "@startDate", Schema.Punch.SnapshotAssignmentDate, startDate);
                 Sql.SetParameter(command, "@endDate", Schema.Punch.SnapshotAssignmentDate, endDate);
@@ -169,7 +167,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 
             using (ConnectionWrapper connection = Sql.GetConnection())
             {
-                string safeSql = "SELECT * FROM " + Schema.PunchEntry.Source + " WHERE " + Schema.PunchEntry.PunchID.Brand + " = @punchID ";
+                string safeSql = "SELECT * FROM " + Schema.PunchEntry.DatabaseTableName + " WHERE " + Schema.PunchEntry.PunchID.Name + " = @punchID ";
                 CommandWrapper command = Sql.CreateCommand(safeSql, connection);
                 Sql.SetParameter(command, "@punchID", Schema.PunchEntry.PunchID, punch.ID);
 

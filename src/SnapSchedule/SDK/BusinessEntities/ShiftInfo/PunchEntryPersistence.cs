@@ -16,11 +16,8 @@ using TORSATRA.SnapSchedule.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo;
-using TORSATRA.SnapSchedule.SDK.Callbacks;
 using TORSATRA.SnapSchedule.SDK.Exceptions;
-using TORSATRA.SnapSchedule.SDK.Messages;
 using TORSATRA.SnapSchedule.SDK.Schema;
-using TORSATRA.SnapSchedule.SDK.Services;
 
 #endregion
 

@@ -5,7 +5,6 @@ using TORSATRA.Framework.SDK;
 using TORSATRA.Framework.SDK.Schema;
 using TORSATRA.SqlDriver.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
-using TORSATRA.SnapSchedule.SDK.BusinessRules.Base;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 {

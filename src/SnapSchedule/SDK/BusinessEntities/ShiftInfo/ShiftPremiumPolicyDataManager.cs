@@ -3,10 +3,8 @@
 using System.Collections.Generic;
 
 using TORSATRA.Framework.SDK;
-using TORSATRA.Framework.SDK.FilterItems;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SqlDriver.SDK;
-using TORSATRA.Framework.SDK.Types;
 
 using System.Data;
 

@@ -2,10 +2,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 {
 	//----------------------BEGIN CUSTOMER ACCESSIBLE CODE--------------------------
 	using TORSATRA.Framework.SDK;
-	using TORSATRA.Framework.SDK.Base;
 	using TORSATRA.Framework.SDK.Schema;
 	using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
-	using TORSATRA.SnapSchedule.SDK.BusinessEntities.Schedule;
 	using TORSATRA.SnapSchedule.SDK.Schema;
 	using TORSATRA.SqlDriver.SDK;
 	using System;

@@ -4,10 +4,6 @@ using TORSATRA.Framework.SDK;
 using TORSATRA.SnapSchedule.SDK.Exceptions;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
-using TORSATRA.SnapSchedule.SDK.BusinessEntities.Structures;
-using TORSATRA.SnapSchedule.SDK.Definition;
-using TORSATRA.SnapSchedule.SDK.Definition.ShiftInfo;
-using TORSATRA.SnapSchedule.SDK.Definition.Structures;
 using TORSATRA.SnapSchedule.SDK.BusinessRules;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using TORSATRA.Framework.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
-using TORSATRA.SnapSchedule.SDK.Schema;
 using TORSATRA.SqlDriver.SDK;
 
 namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo

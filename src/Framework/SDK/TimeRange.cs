@@ -1,12 +1,12 @@
 using System;
 
-namespace TORSATRA.Framework
+namespace TORSATRA.Framework.SDK
 {
 	/// <summary>
 	/// A time-of-day range with an inclusive start and an exclusive end, so 17:00 is not inside
 	/// 8:00 to 17:00.
 	/// </summary>
-	internal sealed class TimeRange
+	public sealed class TimeRange
 	{
 		private TimeSpan startTime;
 		private TimeSpan endTime;

@@ -3,7 +3,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Drawing;
 
-namespace TORSATRA.Framework
+namespace TORSATRA.Framework.SDK
 {
     internal static class FileInformation
     {
@@ -188,6 +188,9 @@ namespace TORSATRA.Framework
             return suggestion;
         }
 
+#if SHELL_ICONS
+        // Needs the Windows shell interop classes Shell32 and User32, which this source tree does
+        // not have; nothing calls these two methods.
         public static Icon GetFileIcon(string name, IconSize size, bool linkOverlay)
         {
             Shell32.SHFILEINFO shellFileInfo = new Shell32.SHFILEINFO();
@@ -236,6 +239,7 @@ namespace TORSATRA.Framework
             User32.DestroyIcon(shellFileInfo.hIcon);    // Cleanup
             return icon; // Return Icon
         }
+#endif
 	
 	    public static string ReadFileToString(string fileName, out string errorMessage)
 	    {

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 
-namespace TORSATRA.Framework
+namespace TORSATRA.Framework.SDK
 {
     /// <summary>
     /// Provides period calculating object and static property
     /// to return commonly used time periods
     /// </summary>
-    internal sealed class DateRange
+    public sealed class DateRange
     {
         #region private members
 
@@ -138,6 +138,34 @@ namespace TORSATRA.Framework
             // Both dates are included in a range, so this is one less than the number of days
             // covered. A range from the 1st to the 7th gives 6.
             return this.endDate.Subtract(this.startDate).Days;
+        }
+
+        /// <summary>
+        /// Gets the whole minutes between the start and end date of this DateRange instance.
+        /// </summary>
+        public int DurationMinutes()
+        {
+            return (int)this.endDate.Subtract(this.startDate).TotalMinutes;
+        }
+
+        /// <summary>
+        /// Gets the overlap of two ranges: the later start and the earlier end. Ranges that do
+        /// not overlap give a zero-length range at the later start.
+        /// </summary>
+        public static DateRange Intersection(DateRange a, DateRange b)
+        {
+            DateTime start = (a.StartDate > b.StartDate) ? a.StartDate : b.StartDate;
+            DateTime end = (a.EndDate < b.EndDate) ? a.EndDate : b.EndDate;
+            return new DateRange(start, (end > start) ? end : start);
+        }
+
+        /// <summary>
+        /// Gets the day number of a date: whole days since 1900-01-01, the base date of stored
+        /// times. The time of day is ignored.
+        /// </summary>
+        public static int DateToDaysOffset(DateTime date)
+        {
+            return (int)date.Date.Subtract(new DateTime(1900, 1, 1)).TotalDays;
         }
 
         #endregion
