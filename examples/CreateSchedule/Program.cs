@@ -1,11 +1,15 @@
 using System;
+using System.Data;
 using System.Data.SqlServerCe;
 using System.IO;
 using System.Text.RegularExpressions;
+using TORSATRA.Framework.SDK;
 using TORSATRA.SnapSchedule.SDK;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo;
 using TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo;
+using TORSATRA.SnapSchedule.SDK.BusinessRules;
+using TORSATRA.SnapSchedule.SDK.ReportExtensions;
 
 namespace CreateSchedule
 {
@@ -63,6 +67,23 @@ namespace CreateSchedule
             foreach (ShiftAssignment each in session.ShiftAssignmentDataManager.ReadShiftAssignments(monday, monday.AddDays(6),
                 session.ShiftDataManager.ReadShiftDictionary(), session.EmployeeDataManager.ReadEmployeeDictionary(), session.TaskDataManager.ReadTaskDictionary()))
                 Console.WriteLine("{0:yyyy-MM-dd} {1} {2}-{3}: {4}", each.Date, each.Shift.Code, each.StartTime, each.EndTime, each.Employee.Name);
+
+            DateRange week = new DateRange(monday, 7);
+            PayData payData = new PayData(session, week);
+            Employee first = session.EmployeeDataManager.ReadEmployee("ANN");
+            double hours = 0;
+            decimal pay = 0;
+            foreach (DateTime date in week.GetAllDates())
+            {
+                hours += payData.GetPayDataDaily(first.ID, date).Planned.TotalWorkHours;
+                pay += payData.GetPayDataDaily(first.ID, date).Planned.TotalPay;
+            }
+            Console.WriteLine("Planned pay of {0} for the week: {1:0.##} hours, {2:0.00}", first.Name, hours, pay);
+
+            DataTable report = new LaborCostExtension().GenerateReportDataSet(session, PayData.PayDataType.Planned, week.StartDate, week.EndDate, false).Tables[0];
+            Console.WriteLine("Labor cost report, days with work:");
+            foreach (DataRow row in report.Select("TotalWorkHours > 0"))
+                Console.WriteLine("  {0} {1:yyyy-MM-dd}: {2} hours, cost {3:0.00}", row["EmployeeName"], row["Date"], row["TotalWorkHours"], row["TotalCost"]);
             session.Dispose();
             return 0;
         }

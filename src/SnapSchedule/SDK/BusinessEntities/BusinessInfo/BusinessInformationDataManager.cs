@@ -51,6 +51,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                 }
 
                 // 5.0.3 - EventLog looks reading these up this uses dictionaries now
+                // A clone of the cached entity already carries days, so they are replaced, not added to.
+                businessInformation.NonWorkingDays.Clear();
                 businessInformation.NonWorkingDays.AddRange(NonWorkingDayPersistence.Instance.ReadAll(connection));
                 businessInformation.OvertimePayPolicy = OvertimePayPolicyPersistence.Instance.Read(connection, businessInformation.OvertimePayPolicy.ID);
             }
