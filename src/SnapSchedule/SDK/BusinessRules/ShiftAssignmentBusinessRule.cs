@@ -282,14 +282,6 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessRules
 					}
 				}
 
-				// OK is added while the list may already hold failures, and the daily total checks
-				// that follow can still append failures after it, so callers cannot take OK at
-				// index 0 to mean nothing failed.
-				if (employeeDailyPayData.Planned.WorkShiftAssignments.Count == 0)
-				{
-					vlds.Add(Validation.OK);
-				}
-
 				if (GetValidationIsEnabled(Validation.AssignmentIsDuplicated, performAllTests))
 				{
 					if (this.IsShiftAssignmentDuplicated(shiftAssignment))
@@ -831,9 +823,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessRules
 			DateTime curStartTime = shiftAssignment.Date.Add(shiftAssignment.StartTime);
 			DateTime curEndTime = shiftAssignment.Date.Add(shiftAssignment.EndTime);
 			// The scan window is in whole days around the shift date. With a 10-hour rest (600
-			// minutes), 600 / 1440 is 0, so days -1 to +1 are scanned; with 36 hours, days 0 to +2
+			// minutes), 600 / 1440 is 0, so days -1 to +1 are scanned; with 36 hours, days -2 to +2
 			// are scanned.
-			int startOffset = (this.businessInformation.MinimumRestDuration / Formatter.HoursToDuration(24)) - 1;
+			int startOffset = -(this.businessInformation.MinimumRestDuration / Formatter.HoursToDuration(24)) - 1;
 			int endOffset = (this.businessInformation.MinimumRestDuration / Formatter.HoursToDuration(24)) + 1;
 			//note day offset necessary in order to properly check minimum rest
 			for (int dayOffset = startOffset; dayOffset <= endOffset; dayOffset++)

@@ -348,13 +348,13 @@ namespace TORSATRA.SnapSchedule.SDK.ReportExtensions
 
                         if (info.payDataType == PayDataType.Planned)
                         {
-                            // Plain assignment, not addition. With two assignments or two punches
-                            // for the same shift on one day, only the last one's hours remain.
-                            shiftWorkHours[employeeID][info.ShiftID][info.Date].Planned = info.Hours;
+                            // Hours add up, so two assignments or two punches for the same shift
+                            // on one day (a split shift) both count.
+                            shiftWorkHours[employeeID][info.ShiftID][info.Date].Planned += info.Hours;
                         }
                         else
                         {
-                            shiftWorkHours[employeeID][info.ShiftID][info.Date].Recorded = info.Hours;
+                            shiftWorkHours[employeeID][info.ShiftID][info.Date].Recorded += info.Hours;
                         }
                     }
                 }

@@ -36,12 +36,16 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base {
             TimeOffReasonPersistence.KillInstance();
             ShiftPersistence.KillInstance();
             ShiftPremiumPolicyPersistence.KillInstance();
+            ShiftPremiumPolicyShiftPersistence.KillInstance();
+            ShiftPremiumPolicyDatePersistence.KillInstance();
             ShiftAssignmentPersistence.KillInstance();
             ShiftRequirementPersistence.KillInstance();
             TaskPersistence.KillInstance();
             TaskAssignmentPersistence.KillInstance();
             OpenShiftAssignmentPersistence.KillInstance();
             OpenShiftAssignmentBidPersistence.KillInstance();
+            PunchPersistence.KillInstance();
+            PunchEntryPersistence.KillInstance();
             ShiftPatternPersistence.KillInstance();
             ShiftPatternEntryPersistence.KillInstance();
             TeamRotationPersistence.KillInstance();
