@@ -12,22 +12,6 @@ namespace SnapSchedule.SDK.Tests
 {
     public class BusinessInfoTests
     {
-        /// <summary>Adds definitions to a seeded category through the DefinitionDataManager and returns them saved.</summary>
-        private static List<Definition> AddDefinitions(Session session, DefinitionCategory.CategoryEnum category, params string[] descriptions)
-        {
-            DefinitionCategory definitionCategory = session.DefinitionDataManager.ReadDefinitionCategory(category);
-            List<Definition> added = new List<Definition>();
-            foreach (string description in descriptions)
-            {
-                Definition definition = new Definition();
-                definition.Description = description;
-                definitionCategory.Definitions.Add(definition);
-                added.Add(definition);
-            }
-            Assert.True(session.DefinitionDataManager.SaveDefinitionCategory(definitionCategory));
-            return added;
-        }
-
         [Fact]
         public void BusinessInformationWithPolicyDaysAndValidationOptions()
         {
@@ -132,7 +116,7 @@ namespace SnapSchedule.SDK.Tests
                 configuration.SmtpHost = "mail.example.com";
                 configuration.SmtpPort = 587;
                 configuration.SmtpUseSsl = true;
-                configuration.EmailScheduleTemplate = AddDefinitions(session, DefinitionCategory.CategoryEnum.EmailScheduleTemplate, "Weekly")[0];
+                configuration.EmailScheduleTemplate = TestFiles.AddDefinitions(session, DefinitionCategory.CategoryEnum.EmailScheduleTemplate, "Weekly")[0];
                 Assert.True(manager.SaveConfiguration(configuration));
 
                 Assert.Equal("EMP42", manager.GenerateNewNumber(ConfigurationDataManager.NewNumberStyle.EmployeeCode));
@@ -203,8 +187,8 @@ namespace SnapSchedule.SDK.Tests
             {
                 string file = files.NewSchedule("plan.sdf");
                 Session session = TestFiles.Open(file);
-                List<Definition> types = AddDefinitions(session, DefinitionCategory.CategoryEnum.ToDoType, "Call", "Order");
-                List<Definition> states = AddDefinitions(session, DefinitionCategory.CategoryEnum.ToDoStatus, "Open", "Done");
+                List<Definition> types = TestFiles.AddDefinitions(session, DefinitionCategory.CategoryEnum.ToDoType, "Call", "Order");
+                List<Definition> states = TestFiles.AddDefinitions(session, DefinitionCategory.CategoryEnum.ToDoStatus, "Open", "Done");
                 int[] ids = new int[3];
                 for (int i = 0; i < 3; i++)
                 {
@@ -338,7 +322,7 @@ namespace SnapSchedule.SDK.Tests
             {
                 string file = files.NewSchedule("plan.sdf");
                 Session session = TestFiles.Open(file);
-                Definition templateType = AddDefinitions(session, DefinitionCategory.CategoryEnum.TemplateType, "Roster")[0];
+                Definition templateType = TestFiles.AddDefinitions(session, DefinitionCategory.CategoryEnum.TemplateType, "Roster")[0];
                 int[] ids = new int[3];
                 for (int i = 0; i < 3; i++)
                 {

@@ -16,16 +16,6 @@ namespace SnapSchedule.SDK.Tests
     {
         private static readonly DateTime Monday = new DateTime(2026, 1, 5);
 
-        private static Definition AddDefinition(Session session, Category category, string description)
-        {
-            DefinitionCategory definitionCategory = session.DefinitionDataManager.ReadDefinitionCategory(category);
-            Definition definition = new Definition();
-            definition.Description = description;
-            definitionCategory.Definitions.Add(definition);
-            Assert.True(session.DefinitionDataManager.SaveDefinitionCategory(definitionCategory));
-            return definition;
-        }
-
         private static AvailabilitySchedule Weekly(DayOfWeek day, int startHour, int endHour)
         {
             AvailabilitySchedule row = new AvailabilitySchedule(day);
@@ -59,10 +49,10 @@ namespace SnapSchedule.SDK.Tests
             {
                 string file = files.NewSchedule("plan.sdf");
                 Session session = TestFiles.Open(file);
-                Definition cook = AddDefinition(session, Category.Position, "Cook");
-                Definition forklift = AddDefinition(session, Category.Skill, "Forklift");
-                Definition firstAid = AddDefinition(session, Category.Skill, "First aid");
-                Definition cover = AddDefinition(session, Category.AssignmentReason, "Cover");
+                Definition cook = TestFiles.AddDefinitions(session, Category.Position, "Cook")[0];
+                Definition forklift = TestFiles.AddDefinitions(session, Category.Skill, "Forklift")[0];
+                Definition firstAid = TestFiles.AddDefinitions(session, Category.Skill, "First aid")[0];
+                Definition cover = TestFiles.AddDefinitions(session, Category.AssignmentReason, "Cover")[0];
                 Location north = new Location() { Code = "NORTH", Description = "North site" };
                 Location south = new Location() { Code = "SOUTH", Description = "South site" };
                 Task till = new Task() { Code = "TILL", Description = "Till" };

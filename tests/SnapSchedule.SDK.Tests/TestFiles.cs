@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using TORSATRA.SnapSchedule.SDK;
+using TORSATRA.SnapSchedule.SDK.BusinessEntities.Base;
 using TORSATRA.SqlDriver.SDK;
+using Xunit;
 
 // The SDK holds one schedule connection string per process (Sql.ConnectionManager), so tests run one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -45,6 +48,22 @@ namespace SnapSchedule.SDK.Tests
             Session session = new Session();
             session.OpenSchedule(file);
             return session;
+        }
+
+        /// <summary>Adds definitions to a seeded category through the DefinitionDataManager and returns them saved.</summary>
+        internal static List<Definition> AddDefinitions(Session session, DefinitionCategory.CategoryEnum category, params string[] descriptions)
+        {
+            DefinitionCategory definitionCategory = session.DefinitionDataManager.ReadDefinitionCategory(category);
+            List<Definition> added = new List<Definition>();
+            foreach (string description in descriptions)
+            {
+                Definition definition = new Definition();
+                definition.Description = description;
+                definitionCategory.Definitions.Add(definition);
+                added.Add(definition);
+            }
+            Assert.True(session.DefinitionDataManager.SaveDefinitionCategory(definitionCategory));
+            return added;
         }
 
         public void Dispose()
