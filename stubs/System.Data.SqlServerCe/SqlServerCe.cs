@@ -1,8 +1,7 @@
 // Stand-in for Microsoft SQL Server Compact (System.Data.SqlServerCe).
 //
 // It keeps the data in a SQLite file through Mono.Data.Sqlite and offers only the members this
-// SDK calls (shared/design/sqlce-standin.md, section 1). Helpers stay internal, so no extra public
-// name can collide with project types. SQL text is translated to SQLite where the dialects differ
+// SDK calls. Helpers stay internal, so no extra public name can collide with project types. SQL text is translated to SQLite where the dialects differ
 // (CREATE TABLE column types, CONVERT(int, x)).
 //
 // The password is NOT encryption: the file stays a plain, readable SQLite database. The password

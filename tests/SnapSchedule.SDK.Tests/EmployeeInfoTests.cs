@@ -123,6 +123,18 @@ namespace SnapSchedule.SDK.Tests
                 using (session = TestFiles.Open(file))
                 {
                     check(session);
+                    Employee discarded = session.EmployeeDataManager.ReadEmployee(ann.ID);
+                    discarded.EmployeeTasks.Add(new EmployeeTask(stock));
+                    Assert.True(session.EmployeeDataManager.SaveEmployee(discarded));
+                }
+                using (session = TestFiles.Open(file))
+                {
+                    Employee cal = new Employee() { Code = "CAL", Name = "Cal" };
+                    cal.EmployeeTasks.Add(new EmployeeTask(stock));
+                    Assert.True(session.EmployeeDataManager.SaveEmployee(cal));
+                    List<Employee> employees = session.EmployeeDataManager.ReadEmployees();
+                    Assert.True(employees.Find(e => e.Code == "CAL").IsTaskAllowed(stock.ID));
+                    Assert.Equal("Till", Assert.Single(employees.Find(e => e.Code == "ANN").EmployeeTasks).Task.Description);
                 }
             }
         }

@@ -70,16 +70,23 @@ namespace SnapSchedule.SDK.Tests
             using (TestFiles files = new TestFiles())
             {
                 string file = files.NewSchedule("plan.sdf");
+                Session holder = TestFiles.Open(file);
+                AddLocation(holder, "WEST");
                 Session session = new Session();
                 session.OpenSchedule(file, "", true);
                 AddLocation(session, "NORTH");
                 ScheduleFileOperationException refused = Assert.Throws<ScheduleFileOperationException>(() => session.SaveSchedule(file, null));
                 Assert.IsType<ScheduleFileLockedException>(refused.InnerException);
                 session.SaveSchedule(files.PathOf("copy.sdf"), null);
+                holder.SaveSchedule();
 
                 using (Session reopened = TestFiles.Open(files.PathOf("copy.sdf")))
                 {
-                    Assert.Single(reopened.LocationDataManager.ReadLocations());
+                    Assert.Equal("NORTH", Assert.Single(reopened.LocationDataManager.ReadLocations()).Code);
+                }
+                using (Session reopened = TestFiles.Open(file))
+                {
+                    Assert.Equal("WEST", Assert.Single(reopened.LocationDataManager.ReadLocations()).Code);
                 }
             }
         }
@@ -113,6 +120,7 @@ namespace SnapSchedule.SDK.Tests
                     Session second = new Session();
                     ScheduleFileOperationException locked = Assert.Throws<ScheduleFileOperationException>(() => second.OpenSchedule(file));
                     Assert.IsType<ScheduleFileLockedException>(locked.InnerException);
+                    Assert.EndsWith("locked by user " + Environment.MachineName + "\\" + Environment.UserName + ".", locked.InnerException.Message);
                     second.Dispose();
                     Session third = new Session();
                     Assert.IsType<ScheduleFileLockedException>(Assert.Throws<ScheduleFileOperationException>(() => third.OpenSchedule(file)).InnerException);

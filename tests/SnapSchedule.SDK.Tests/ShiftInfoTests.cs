@@ -58,6 +58,7 @@ namespace SnapSchedule.SDK.Tests
                 Assert.Equal(TimeSpan.FromHours(22), session.ShiftDataManager.ReadShift(night.ID).StartTime);
                 Assert.Equal(night.ID, session.ShiftDataManager.ReadShift("NIGHT").ID);
                 Assert.Equal(3, session.ShiftDataManager.ReadShifts().Count);
+                Assert.False(session.ShiftDataManager.ReadShift(night.ID).IsDirty || session.ShiftDataManager.ReadShifts().Any(s => s.IsDirty));
 
                 Shift changed = session.ShiftDataManager.ReadShift(day.ID);
                 changed.Description = "Early";
@@ -186,6 +187,7 @@ namespace SnapSchedule.SDK.Tests
                 Assert.Equal(new[] { clean.ID, stock.ID }, read.TaskAssignments.Select(t => t.Task.ID).OrderBy(id => id));
                 List<ShiftAssignment> week = session.ShiftAssignmentDataManager.ReadShiftAssignments(Monday, Monday.AddDays(6));
                 Assert.Equal(new[] { 2, 1 }, week.Select(a => a.TaskAssignments.Count));
+                Assert.DoesNotContain(session.ShiftAssignmentDataManager.ReadShiftAssignments(Monday, Monday.AddDays(6), session.ShiftDataManager.ReadShiftDictionary(), null, null), a => a.IsDirty);
 
                 read.Notes = "Covers for Bob";
                 read.TaskAssignments.Single(t => t.Task.ID == stock.ID).MarkedForDeletion = true;

@@ -162,9 +162,10 @@ namespace TORSATRA.SnapSchedule.SDK
                 if (!databaseManager.TestDatabasePassword(filename, password, out isEncrypted))
                     throw new InvalidPasswordException(string.Format("The password provided to open the schedule file {0} was not accepted.", filename));
 
-                // Any pending recovery is cancelled before opening, so the file opens in its
-                // current state.
-                if (databaseManager.IsRecoverable(filename))
+                // A pending recovery is cancelled before an edit open, so the file opens in its
+                // current state. A read-only open gets its own copy and leaves the working copy of
+                // the session that holds the lock alone.
+                if (!isReadOnly && databaseManager.IsRecoverable(filename))
                     databaseManager.CancelRecovery(filename);
 
                 if (!databaseManager.OpenDatabase(filename, password, isReadOnly))

@@ -130,8 +130,9 @@ namespace TORSATRA.SqlDriver.SDK
             }
 
         /// <summary>
-        /// Rewriting the file fails while another process holds it open for read/write, and that
-        /// failure is the lock being refused.
+        /// Opening the file for read/write fails while another process holds it open, and that
+        /// failure is the lock being refused. The holder's name is only rewritten once the open
+        /// has succeeded.
         /// </summary>
         private bool WriteLock(string filename, string userName)
             {
@@ -148,11 +149,13 @@ namespace TORSATRA.SqlDriver.SDK
                     stream = null;
                     }
 
-                File.WriteAllText(filename, userName);
-
                 // FileShare.Read lets others read the holder's name but not write the file or take
                 // the lock.
-                stream = File.Open(filename, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
+                stream = File.Open(filename, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read);
+                byte[] name = new System.Text.UTF8Encoding(false).GetBytes(userName);
+                stream.SetLength(0);
+                stream.Write(name, 0, name.Length);
+                stream.Flush();
                 Result = true;
                 }
             catch (Exception Ex)

@@ -29,6 +29,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base {
             PictureInfoPersistence.KillInstance();
             EmployeePersistence.KillInstance();
             EmployeeSkillPersistence.KillInstance();
+            EmployeeTaskPersistence.KillInstance();
             EmployeeLocationPersistence.KillInstance();
             EmployeeAssignmentReasonPersistence.KillInstance();
             AvailabilitySchedulePersistence.KillInstance();

@@ -33,6 +33,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                 foreach (Shift shift in shifts)
                 {
                     shift.Location = BusinessInfo.LocationPersistence.Instance.Read(connection, shift.Location.ID);
+                    // Setting Location marks the shift changed, so a freshly read shift is cleared here.
+                    shift.IsDirty = false;
                 }
             }
             return shifts;
@@ -64,6 +66,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                 shift = ShiftPersistence.Instance.Read(connection, shiftID);
                 // Location is loaded on the same connection before it is disposed.
                 shift.Location = BusinessInfo.LocationPersistence.Instance.Read(connection, shift.Location.ID);
+                shift.IsDirty = false;
             }
             return shift;
         }
