@@ -1,8 +1,9 @@
 // Stand-in for Microsoft SQL Server Compact (System.Data.SqlServerCe).
 //
 // It keeps the data in a SQLite file through Mono.Data.Sqlite and offers only the members this
-// SDK calls. Helpers stay internal, so no extra public name can collide with project types. SQL text is translated to SQLite where the dialects differ
-// (CREATE TABLE column types, CONVERT(int, x)).
+// SDK calls. Helpers stay internal, so no extra public name can collide with project types. SQL
+// text is translated to SQLite where the dialects differ (CREATE TABLE column types,
+// CONVERT(int, x)).
 //
 // The password is NOT encryption: the file stays a plain, readable SQLite database. The password
 // given to SqlCeEngine.CreateDatabase or Compact is recorded inside the file (its SHA-256 hash in
