@@ -79,14 +79,13 @@ namespace TORSATRA.Framework.SDK
         /// </summary>
         public bool Intersects(DateRange dateRange)
         {
-            // Strict comparisons mean ranges that only share an endpoint do not count here. They
-            // are caught only through the Contains checks, and a single-day range never satisfies
-            // Contains as the inner range.
-            return (this.StartDate > dateRange.StartDate &&
-                this.StartDate < dateRange.EndDate)
+            // Inclusive comparisons mean ranges that only share an endpoint count here. A range
+            // that encloses the other is caught through the Contains checks.
+            return (this.StartDate >= dateRange.StartDate &&
+                this.StartDate <= dateRange.EndDate)
                  ||
-                 (this.EndDate > dateRange.StartDate &&
-                 this.EndDate < dateRange.EndDate)
+                 (this.EndDate >= dateRange.StartDate &&
+                 this.EndDate <= dateRange.EndDate)
                  ||
                  (this.Contains(dateRange))
                  ||
@@ -100,11 +99,10 @@ namespace TORSATRA.Framework.SDK
         /// </summary>
         public bool Contains(DateRange dateRange)
         {
-            // An inner range whose start equals its end is never reported as contained, even when
-            // it lies inside this one. For example, Today is not contained in ThisWeek.
+            // An inner range whose start equals its end is reported as contained when it lies
+            // inside this one. For example, Today is contained in ThisWeek.
             return (this.StartDate <= dateRange.StartDate
-                && this.endDate >= dateRange.EndDate
-                && dateRange.startDate != dateRange.endDate);
+                && this.endDate >= dateRange.EndDate);
         }
 
         /// <summary>
