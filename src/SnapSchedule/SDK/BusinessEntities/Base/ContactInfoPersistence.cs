@@ -254,7 +254,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
 			Sql.Write(resultset, Schema.ContactInfo.DoNotPostalMail, entity.DoNotPostalMail);
 			Sql.Write(resultset, Schema.ContactInfo.DoNotBulkPostalMail, entity.DoNotBulkPostalMail);
 			Sql.Write(resultset, Schema.ContactInfo.CommunicationType_DefID, entity.CommunicationType.ID);
-			Sql.Write(resultset, Schema.ContactInfo.DateCreated, DateTime.Now);
+			if (entity.ID == 0)
+				Sql.Write(resultset, Schema.ContactInfo.DateCreated, DateTime.Now);
 			Sql.Write(resultset, Schema.ContactInfo.LastUpdated, DateTime.Now);
 		}
 
@@ -510,8 +511,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
 						Dictionary<int, ContactInfo> dictionary = this.GetDictionary(connection);
 						if (!dictionary.ContainsKey(entity.ID))
 						{
-							// The saved object itself, not a copy, becomes the cached entry.
-							dictionary.Add(entity.ID, entity);
+							// A copy of the saved object, not the object itself, becomes the cached entry.
+							dictionary.Add(entity.ID, entity.Clone());
 						}
 					}
 				}
@@ -540,8 +541,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
 						Dictionary<int, ContactInfo> dictionary = this.GetDictionary(connection);
 						if (dictionary.ContainsKey(entity.ID))
 						{
-							// The saved object itself replaces the cached entry.
-							dictionary[entity.ID] = entity;
+							// A copy of the saved object replaces the cached entry.
+							dictionary[entity.ID] = entity.Clone();
 						}
 						else
 						{
