@@ -239,8 +239,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
 
 		/// <summary>
 		/// ID is not written because the database assigns it on insert. The entity's own
-		/// DateCreated and LastUpdated are not used: both columns get the local current time on
-		/// every create and every update.
+		/// LastUpdated is not used: that column gets the local current time on every create and
+		/// every update. DateCreated gets the local current time on create and is not written on
+		/// update.
 		/// </summary>
 		private void WriteResultset(
 			ResultsetWrapper resultset
@@ -272,7 +273,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
 			Sql.Write(resultset, Schema.CustomInfo.CustomCheckBox3, entity.CustomCheckBox3);
 			Sql.Write(resultset, Schema.CustomInfo.CustomCheckBox4, entity.CustomCheckBox4);
 			Sql.Write(resultset, Schema.CustomInfo.CustomCheckBox5, entity.CustomCheckBox5);
-			Sql.Write(resultset, Schema.CustomInfo.DateCreated, DateTime.Now);
+			if (entity.ID == 0)
+				Sql.Write(resultset, Schema.CustomInfo.DateCreated, DateTime.Now);
 			Sql.Write(resultset, Schema.CustomInfo.LastUpdated, DateTime.Now);
 		}
 		#endregion
