@@ -160,10 +160,13 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
 			Sql.Write(resultset, Schema.DefinitionCategory.Category, entity.Category);
 			Sql.Write(resultset, Schema.DefinitionCategory.CategoryType, entity.CategoryType);
 			Sql.Write(resultset, Schema.DefinitionCategory.Description, entity.Description);
-			// Both timestamps get the current local time on every write, for updates as well as
-			// creates. ID is never written: Create takes it from SaveNewRecord and Update finds
+			// LastUpdated gets the current local time on every write; DateCreated only on create.
+			// ID is never written: Create takes it from SaveNewRecord and Update finds
 			// the row by ID.
-			Sql.Write(resultset, Schema.DefinitionCategory.DateCreated, DateTime.Now);
+			if (entity.ID == 0)
+			{
+				Sql.Write(resultset, Schema.DefinitionCategory.DateCreated, DateTime.Now);
+			}
 			Sql.Write(resultset, Schema.DefinitionCategory.LastUpdated, DateTime.Now);
 		}
 
