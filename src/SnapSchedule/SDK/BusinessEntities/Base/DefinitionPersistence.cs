@@ -187,7 +187,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
             Sql.Write(resultset, Schema.Definition.Value3, entity.Value3);
             Sql.Write(resultset, Schema.Definition.Value4, entity.Value4);
             Sql.Write(resultset, Schema.Definition.ColorValue, entity.ColorValue);
-            Sql.Write(resultset, Schema.Definition.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+                Sql.Write(resultset, Schema.Definition.DateCreated, DateTime.Now);
             Sql.Write(resultset, Schema.Definition.LastUpdated, DateTime.Now);
         }
         #endregion
@@ -407,9 +408,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
                         Dictionary<int, Definition> dictionary = this.GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            // The cache holds the caller's own instance, not a clone. Later edits
-                            // to that object therefore show in the cache without a save.
-                            dictionary.Add(entity.ID, entity);
+                            // The cache holds a clone, so later edits to the caller's object do
+                            // not show in the cache without a save.
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
