@@ -143,10 +143,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
 
         private void WriteResultset(ResultsetWrapper resultset, PictureInfo entity)
         {            
-            // ID is not written, because the new value comes back from SaveNewRecord. Both
-            // timestamps are set to now on every write, so an Update also replaces DateCreated.
+            // ID is not written, because the new value comes back from SaveNewRecord. DateCreated
+            // is set to now only for a new record; LastUpdated is set to now on every write.
             Sql.Write(resultset, Schema.PictureInfo.Picture, entity.Picture);
-            Sql.Write(resultset, Schema.PictureInfo.DateCreated, System.DateTime.Now);
+            if (entity.ID == 0) Sql.Write(resultset, Schema.PictureInfo.DateCreated, System.DateTime.Now);
             Sql.Write(resultset, Schema.PictureInfo.LastUpdated, System.DateTime.Now);
         }        
 		#endregion
@@ -325,9 +325,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
                         Dictionary<int, PictureInfo> dictionary = GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            // The caller's own object is cached, not a clone. Later edits to it
-                            // show in the cache until it is rebuilt.
-                            dictionary.Add(entity.ID, entity);
+                            // A clone of the caller's object is cached, so later edits to it
+                            // do not show in the cache.
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -352,9 +352,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
                         Dictionary<int, PictureInfo> dictionary = GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // The caller's instance replaces the cached one, with the same sharing
-                            // as in Create.
-                            dictionary[entity.ID] = entity; //already added in add method...
+                            // A clone of the caller's instance replaces the cached one, as in
+                            // Create.
+                            dictionary[entity.ID] = entity.Clone(); //already added in add method...
                         }
                         else
                         {
