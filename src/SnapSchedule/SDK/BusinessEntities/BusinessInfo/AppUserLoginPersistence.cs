@@ -185,13 +185,16 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
         private void WriteResultset(ResultsetWrapper resultset, AppUserLogin entity)
         {
             // ID is not written, because the database assigns it in SaveNewRecord. entity.AppUser
-            // must not be null. Both date columns get the current time on every create and update,
-            // so the entity's own date values are never stored.
+            // must not be null. DateCreated gets the current time on create only, and LastUpdated on
+            // every create and update, so the entity's own date values are never stored.
             Sql.Write(resultset, Schema.AppUserLogin.IsLoggedIn, entity.IsLoggedIn);
             Sql.Write(resultset, Schema.AppUserLogin.AppUserID, entity.AppUser.ID);
             Sql.Write(resultset, Schema.AppUserLogin.MachineName, entity.MachineName);
             Sql.Write(resultset, Schema.AppUserLogin.MachineHash, entity.MachineHash);
-            Sql.Write(resultset, Schema.AppUserLogin.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+            {
+                Sql.Write(resultset, Schema.AppUserLogin.DateCreated, DateTime.Now);
+            }
             Sql.Write(resultset, Schema.AppUserLogin.LastUpdated, DateTime.Now);
 
         }
@@ -406,14 +409,14 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                     entity.IsDirty = false;
 
                     // GetDictionary may rebuild the cache from the resultset, which already holds
-                    // the new row, so the key is checked before adding. The caller's own object is
-                    // cached, not a clone.
+                    // the new row, so the key is checked before adding. A clone of the caller's
+                    // object is cached.
                     if (UseDictionary)
                     {
                         Dictionary<int, AppUserLogin> dictionary = this.GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            dictionary.Add(entity.ID, entity);
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -446,9 +449,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         Dictionary<int, AppUserLogin> dictionary = this.GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // Stores the caller's instance, so later changes to it show up in the
-                            // cache before they are saved.
-                            dictionary[entity.ID] = entity;
+                            // Stores a clone, so later changes to the caller's instance reach the
+                            // cache only when they are saved.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {
