@@ -150,7 +150,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
             Sql.Write(resultset, Schema.AppUser.Password, entity.Password);
             Sql.Write(resultset, Schema.AppUser.ContactInfoID, entity.ContactInfo.ID);
             Sql.Write(resultset, Schema.AppUser.Notes, entity.Notes);
-            Sql.Write(resultset, Schema.AppUser.DateCreated, DateTime.Now);
+            if (entity.ID == 0) { Sql.Write(resultset, Schema.AppUser.DateCreated, DateTime.Now); }
             Sql.Write(resultset, Schema.AppUser.LastUpdated, DateTime.Now);
         }
 
@@ -364,9 +364,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         Dictionary<int, AppUser> dictionary = GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            // Caches the caller's own instance, not a clone. Later changes to that
-                            // object show up in the cache until it is rebuilt.
-                            dictionary.Add(entity.ID, entity);
+                            // Caches a clone, so later changes to the caller's object do not
+                            // reach the cache.
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -393,8 +393,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         Dictionary<int, AppUser> dictionary = GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // Replaces the cached entry with the caller's instance.
-                            dictionary[entity.ID] = entity;
+                            // Replaces the cached entry with a clone of the caller's instance.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {
