@@ -154,9 +154,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
         {
             Sql.Write(resultset, AppUserPreferenceCategoryTable.Category, entity.Category);
             Sql.Write(resultset, AppUserPreferenceCategoryTable.Description, entity.Description);
-            // Both timestamps take the local current time on every write. The entity's own
-            // DateCreated and LastUpdated values are not written.
-            Sql.Write(resultset, AppUserPreferenceCategoryTable.DateCreated, DateTime.Now);
+            // Timestamps take the local current time. DateCreated is written only for a new
+            // entity (ID 0); LastUpdated on every write. The entity's own values are not written.
+            if (entity.ID == 0) Sql.Write(resultset, AppUserPreferenceCategoryTable.DateCreated, DateTime.Now);
             Sql.Write(resultset, AppUserPreferenceCategoryTable.LastUpdated, DateTime.Now);
         }
 
@@ -297,8 +297,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                 goodWrite &= resultset.SaveNewRecord(out id);
                 if (goodWrite)
                 {
-                    // The entity takes the ID assigned on save. The cache then holds this same
-                    // object, not a copy, so later edits by the caller show up in the cache.
+                    // The entity takes the ID assigned on save. The cache then holds a copy,
+                    // so later edits by the caller do not reach the cache.
                     entity.ID = id;
                     entity.IsDirty = false;
                     if (UseDictionary)
@@ -306,7 +306,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         Dictionary<int, AppUserPreferenceCategory> dictionary = GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            dictionary.Add(entity.ID, entity);
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -332,9 +332,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         Dictionary<int, AppUserPreferenceCategory> dictionary = GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // As in Create, the cache keeps the caller's object rather than a
-                            // copy.
-                            dictionary[entity.ID] = entity;
+                            // As in Create, the cache keeps a copy rather than the caller's
+                            // object.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {
