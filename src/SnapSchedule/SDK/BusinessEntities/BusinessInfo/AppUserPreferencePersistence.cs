@@ -173,7 +173,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
             Sql.Write(resultset, AppUserPreferenceSchema.Value3, entity.Value3);
             Sql.Write(resultset, AppUserPreferenceSchema.Value4, entity.Value4);
             Sql.Write(resultset, AppUserPreferenceSchema.AppUserID, entity.AppUserID);
-            Sql.Write(resultset, AppUserPreferenceSchema.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+            {
+                Sql.Write(resultset, AppUserPreferenceSchema.DateCreated, DateTime.Now);
+            }
             Sql.Write(resultset, AppUserPreferenceSchema.LastUpdated, DateTime.Now);
         }
         
