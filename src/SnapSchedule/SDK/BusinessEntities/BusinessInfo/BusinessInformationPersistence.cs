@@ -186,7 +186,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo {
             SqlDriver.SDK.Sql.Write(resultset, Schema.BusinessInformation.MinimumRestDuration, entity.MinimumRestDuration);
             SqlDriver.SDK.Sql.Write(resultset, Schema.BusinessInformation.NotesColorValue, entity.NotesColorValue);
             SqlDriver.SDK.Sql.Write(resultset, Schema.BusinessInformation.ScheduleValidationOptionsXML, ScheduleValidationOptions.Serialize(entity.ScheduleValidationOptions));
-            SqlDriver.SDK.Sql.Write(resultset, Schema.BusinessInformation.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+                SqlDriver.SDK.Sql.Write(resultset, Schema.BusinessInformation.DateCreated, DateTime.Now);
             SqlDriver.SDK.Sql.Write(resultset, Schema.BusinessInformation.LastUpdated, DateTime.Now);
         }
 
@@ -394,8 +395,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo {
                         // from the resultset. This check avoids a duplicate-key exception in that
                         // case.
                         if (!dictionary.ContainsKey(entity.ID)) {
-                            // Caches the caller's own instance, not a clone.
-                            dictionary.Add(entity.ID, entity);
+                            // Caches a clone, not the caller's own instance.
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -416,8 +417,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo {
                     if (UseDictionary) {
                         Dictionary<int, BusinessInformation> dictionary = GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID)) {
-                            // Replaces the cached entry with the caller's instance.
-                            dictionary[entity.ID] = entity;
+                            // Replaces the cached entry with a clone of the caller's instance.
+                            dictionary[entity.ID] = entity.Clone();
                         } else {
                             ArgumentValidation.Fail("Could not update BusinessInformation with ID={0} in dictionary.", entity.ID);
                         }
