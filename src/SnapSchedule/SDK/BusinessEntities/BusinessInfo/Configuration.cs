@@ -144,7 +144,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 			self.SmtpPassword = this.smtpPassword;
 			// Gives the copy its own template instance, so editing the copy's template leaves the
 			// original untouched. The template passed to the constructor above is replaced here.
-			self.EmailScheduleTemplate = this.emailScheduleTemplate.Clone();
+			self.EmailScheduleTemplate = this.emailScheduleTemplate == null ? null : this.emailScheduleTemplate.Clone();
 			self.DateCreated = this.dateCreated;
 			self.LastUpdated = this.lastUpdated;
 			// Each property setter above raises IsDirty, so the flag is reset last to hand back a
@@ -172,7 +172,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 			self.SmtpUseSsl = this.smtpUseSsl;
 			self.SmtpUserName = this.smtpUserName;
 			self.SmtpPassword = this.smtpPassword;
-			self.EmailScheduleTemplate = this.emailScheduleTemplate.Clone();
+			self.EmailScheduleTemplate = this.emailScheduleTemplate == null ? null : this.emailScheduleTemplate.Clone();
 			self.DateCreated = this.dateCreated;
 			self.LastUpdated = this.lastUpdated;
 			self.IsDirty = false;
