@@ -119,19 +119,19 @@ namespace SnapSchedule.SDK.Tests
                 configuration.EmailScheduleTemplate = TestFiles.AddDefinitions(session, DefinitionCategory.CategoryEnum.EmailScheduleTemplate, "Weekly")[0];
                 Assert.True(manager.SaveConfiguration(configuration));
 
-                Assert.Equal("EMP42", manager.GenerateNewNumber(ConfigurationDataManager.NewNumberStyle.EmployeeCode));
+                Assert.Equal("EMP0042", manager.GenerateNewNumber(ConfigurationDataManager.NewNumberStyle.EmployeeCode));
                 manager.CancelNewNumber(ConfigurationDataManager.NewNumberStyle.EmployeeCode);
                 Assert.Equal("EMP0041", manager.ReadConfiguration().LastEmployeeCode);
-                Assert.Equal("EMP42", manager.GenerateNewNumber(ConfigurationDataManager.NewNumberStyle.EmployeeCode));
-                Assert.Equal("EMP43", manager.GenerateNewNumber(ConfigurationDataManager.NewNumberStyle.EmployeeCode));
-                manager.CommitNewNumber(ConfigurationDataManager.NewNumberStyle.EmployeeCode, "EMP43");
+                Assert.Equal("EMP0042", manager.GenerateNewNumber(ConfigurationDataManager.NewNumberStyle.EmployeeCode));
+                Assert.Equal("EMP0043", manager.GenerateNewNumber(ConfigurationDataManager.NewNumberStyle.EmployeeCode));
+                manager.CommitNewNumber(ConfigurationDataManager.NewNumberStyle.EmployeeCode, "EMP0043");
                 manager.CancelNewNumber(ConfigurationDataManager.NewNumberStyle.EmployeeCode);
                 session.SaveSchedule();
 
                 using (session = TestFiles.Open(file))
                 {
                     configuration = session.ConfigurationDataManager.ReadConfiguration();
-                    Assert.Equal("EMP43", configuration.LastEmployeeCode);
+                    Assert.Equal("EMP0043", configuration.LastEmployeeCode);
                     Assert.Equal("mail.example.com", configuration.SmtpHost);
                     Assert.Equal(587, configuration.SmtpPort);
                     Assert.True(configuration.SmtpUseSsl);

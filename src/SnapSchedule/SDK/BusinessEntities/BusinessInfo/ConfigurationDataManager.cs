@@ -62,7 +62,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 			int integerValue = 0;
 			Formatter.StringToInteger(digits,out integerValue);
 			integerValue++;
-			string newNumber = prefix+Formatter.FormatInteger(integerValue);
+			string newNumber = prefix+Formatter.FormatInteger(integerValue).PadLeft(digits.Length,'0');
 
 			return newNumber;
 		}
