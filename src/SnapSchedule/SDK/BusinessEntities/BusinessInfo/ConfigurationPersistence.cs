@@ -230,7 +230,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
             // Only the template's ID is stored, so EmailScheduleTemplate must not be null when a
             // Configuration is created or updated.
             Sql.Write(resultset, ConfigurationTable.EmailScheduleTemplate_DefID, entity.EmailScheduleTemplate.ID);
-            Sql.Write(resultset, ConfigurationTable.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+                Sql.Write(resultset, ConfigurationTable.DateCreated, DateTime.Now);
             Sql.Write(resultset, ConfigurationTable.LastUpdated, DateTime.Now);    
         }
 
