@@ -157,7 +157,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
             Sql.Write(resultset, Schema.Location.ContactInfoID, entity.ContactInfo.ID);
             Sql.Write(resultset, Schema.Location.CustomInfoID, entity.CustomInfo.ID);
             Sql.Write(resultset, Schema.Location.Notes, entity.Notes);
-            Sql.Write(resultset, Schema.Location.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+            {
+                Sql.Write(resultset, Schema.Location.DateCreated, DateTime.Now);
+            }
             Sql.Write(resultset, Schema.Location.LastUpdated, DateTime.Now);
         }
         
@@ -369,7 +372,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                 if (success)
                 {
                     // The new ID is set before caching, so the entry is keyed by the database ID.
-                    // The cache holds this same instance.
+                    // The cache holds a copy of this instance.
                     entity.ID = newId;
                     entity.IsDirty = false;
                     if (this.UseDictionary)
@@ -377,7 +380,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         Dictionary<int, Location> dictionary = GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                          dictionary.Add(entity.ID, entity);
+                          dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
