@@ -15,8 +15,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 {
     /// <summary>
     /// Persists NonWorkingDay rows through one updateable resultset per instance and keeps an
-    /// ID-keyed cache of them. Reads hand out clones, while Create and Update put the saved
-    /// instance itself into the cache.
+    /// ID-keyed cache of them. Reads hand out clones, and Create and Update put a clone of the
+    /// saved instance into the cache.
     /// </summary>
     internal class NonWorkingDayPersistence : BaseEntityPersistence
     {
@@ -146,7 +146,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
             Sql.Write(resultset, Schema.NonWorkingDay.BusinessInformationID, entity.BusinessInformationID);
             Sql.Write(resultset, Schema.NonWorkingDay.Description, entity.Description);
             Sql.Write(resultset, Schema.NonWorkingDay.Date, entity.Date);
-            Sql.Write(resultset, Schema.NonWorkingDay.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+            {
+                Sql.Write(resultset, Schema.NonWorkingDay.DateCreated, DateTime.Now);
+            }
             Sql.Write(resultset, Schema.NonWorkingDay.LastUpdated, DateTime.Now);
         }
         
@@ -309,7 +312,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                 if (success)
                 {
                     // The new ID is set before the cache entry, so the entity is keyed by its
-                    // database ID. The cache then holds this same instance.
+                    // database ID. The cache then holds a clone of this instance.
                     entity.ID = newId;
                     entity.IsDirty = false;
                     if (this.UseDictionary)
@@ -317,7 +320,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         Dictionary<int, NonWorkingDay> dictionary = GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                          dictionary.Add(entity.ID, entity);
+                          dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -345,9 +348,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         Dictionary<int, NonWorkingDay> dictionary = GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // Stores the caller's instance, not a clone, in place of the cached
+                            // Stores a clone of the caller's instance in place of the cached
                             // one.
-                            dictionary[entity.ID] = entity;
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {
