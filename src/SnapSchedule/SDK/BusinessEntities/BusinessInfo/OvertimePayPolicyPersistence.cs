@@ -180,8 +180,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
         }
 
         /// <summary>
-        /// ID is not written because SaveNewRecord supplies it on create. Both timestamps are set
-        /// to local DateTime.Now on every write.
+        /// ID is not written because SaveNewRecord supplies it on create. DateCreated is set to
+        /// local DateTime.Now on create only, and LastUpdated on every write.
         /// </summary>
         private void WriteResultset(ResultsetWrapper resultset, OvertimePayPolicy entity)
         {
@@ -201,7 +201,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
             Sql.Write(resultset, Schema.OvertimePayPolicy.PeriodOvertimePayMultiplier1, entity.PeriodOvertimePayMultiplier1);
             Sql.Write(resultset, Schema.OvertimePayPolicy.PeriodOvertimePayMultiplier2, entity.PeriodOvertimePayMultiplier2);
             Sql.Write(resultset, Schema.OvertimePayPolicy.PeriodOvertimePayMultiplier3, entity.PeriodOvertimePayMultiplier3);
-            Sql.Write(resultset, Schema.OvertimePayPolicy.DateCreated, DateTime.Now);
+            if (entity.ID == 0) Sql.Write(resultset, Schema.OvertimePayPolicy.DateCreated, DateTime.Now);
             Sql.Write(resultset, Schema.OvertimePayPolicy.LastUpdated, DateTime.Now);
         }
         #endregion RESULTSET AND DICTIONARY
