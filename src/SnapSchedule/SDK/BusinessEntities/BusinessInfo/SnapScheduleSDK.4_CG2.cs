@@ -72,10 +72,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         // duplicate-key exception.
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            // The cache now holds the caller's own object, not a clone. Later
-                            // edits the caller makes show up in the cache even before they are
+                            // The cache holds a clone, not the caller's own object. Later
+                            // edits the caller makes do not show up in the cache until they are
                             // saved.
-                            dictionary.Add(entity.ID, entity);
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -235,11 +235,14 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
             Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.PortalInformation.MaxLatePunchInDuration, entity.MaxLatePunchInDuration);
             Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.PortalInformation.MaxEarlyPunchOutDuration, entity.MaxEarlyPunchOutDuration);
             Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.PortalInformation.MaxLatePunchOutDuration, entity.MaxLatePunchOutDuration);
-            // Both stamps are set to local time on every write, including updates, so a row's
-            // DateCreated changes each time it is saved. The entity's own DateCreated and
+            // LastUpdated is set to local time on every write, and DateCreated only when a new
+            // row is written. The entity's own DateCreated and
             // LastUpdated are never written, and the entity in memory keeps its old values after
             // the save.
-            Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.PortalInformation.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+            {
+                Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.PortalInformation.DateCreated, DateTime.Now);
+            }
             Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.PortalInformation.LastUpdated, DateTime.Now);
         }
 
@@ -382,9 +385,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         System.Collections.Generic.Dictionary<int, PortalInformation> dictionary = this.GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // As in Create, the cached entry becomes the caller's object itself,
-                            // replacing the earlier one.
-                            dictionary[entity.ID] = entity;
+                            // As in Create, the cached entry becomes a clone of the caller's
+                            // object, replacing the earlier one.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {
