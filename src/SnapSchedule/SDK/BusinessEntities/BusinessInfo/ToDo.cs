@@ -571,7 +571,11 @@ internal class ToDoPersistence : BaseEntityPersistence
 		#endregion
 		#region DateCreated
 
-		Sql.Write(resultset, Schema.ToDo.DateCreated, DateTime.Now);
+		if (entity.ID == 0)
+		{
+			entity.DateCreated = DateTime.Now;
+		}
+		Sql.Write(resultset, Schema.ToDo.DateCreated, entity.DateCreated);
 
 		#endregion
 		#region LastUpdated
@@ -798,10 +802,10 @@ internal class ToDoPersistence : BaseEntityPersistence
 					Dictionary<int, ToDo> d = GetDictionary(connection);
 					if (!d.ContainsKey(entity.ID))
 					{
-						// The cache keeps the caller's own instance, not a clone. Read and ReadAll
+						// The cache keeps a clone, not the caller's own instance. Read and ReadAll
 						// always hand out clones of cache entries, so later edits to a returned
 						// item don't reach the cache until it is saved.
-						d.Add(entity.ID, entity);
+						d.Add(entity.ID, entity.Clone());
 					}
 				}
 			}
@@ -833,9 +837,8 @@ internal class ToDoPersistence : BaseEntityPersistence
 					Dictionary<int, ToDo> d = GetDictionary(connection);
 					if (d.ContainsKey(entity.ID))
 					{
-						// The cached entry is replaced by the caller's instance rather than
-						// copied.
-						d[entity.ID] = entity;
+						// The cached entry is replaced by a copy of the caller's instance.
+						d[entity.ID] = entity.Clone();
 					}
 					else
 					{
