@@ -171,8 +171,14 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
         {
             TORSATRA.SqlDriver.SDK.Sql.Write(resultset, Schema.EmployeeAssignmentReason.EmployeeID, entity.EmployeeID);
             TORSATRA.SqlDriver.SDK.Sql.Write(resultset, Schema.EmployeeAssignmentReason.AssignmentReason_DefID, entity.AssignmentReason.ID);
-            TORSATRA.SqlDriver.SDK.Sql.Write(resultset, Schema.EmployeeAssignmentReason.DateCreated, DateTime.Now);
-            TORSATRA.SqlDriver.SDK.Sql.Write(resultset, Schema.EmployeeAssignmentReason.LastUpdated, DateTime.Now);
+            DateTime now = DateTime.Now;
+            if (entity.ID == 0)
+            {
+                entity.DateCreated = now;
+                TORSATRA.SqlDriver.SDK.Sql.Write(resultset, Schema.EmployeeAssignmentReason.DateCreated, now);
+            }
+            entity.LastUpdated = now;
+            TORSATRA.SqlDriver.SDK.Sql.Write(resultset, Schema.EmployeeAssignmentReason.LastUpdated, now);
         }
 
         /// <summary>
