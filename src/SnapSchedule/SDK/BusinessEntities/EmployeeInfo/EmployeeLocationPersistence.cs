@@ -240,12 +240,13 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
         private void WriteResultset(ResultsetWrapper resultset, EmployeeLocation entity)
         {
             // ID is not written. Create receives it from SaveNewRecord, and Update finds the
-            // record by seeking its ID first. Both timestamp columns get the local clock time of
-            // this write.
+            // record by seeking its ID first. LastUpdated gets the local clock time of this write;
+            // DateCreated is written only for a new record.
             Sql.Write(resultset, Schema.EmployeeLocation.EmployeeID, entity.EmployeeID);
             Sql.Write(resultset, Schema.EmployeeLocation.LocationID, entity.Location.ID);
             Sql.Write(resultset, Schema.EmployeeLocation.IsHome, entity.IsHome);
-            Sql.Write(resultset, Schema.EmployeeLocation.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+                Sql.Write(resultset, Schema.EmployeeLocation.DateCreated, DateTime.Now);
             Sql.Write(resultset, Schema.EmployeeLocation.LastUpdated, DateTime.Now);
         }
 
@@ -564,10 +565,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
                         Dictionary<int, EmployeeLocation> dictionary = GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            // The caller's own object is stored, not a clone. Later changes the
-                            // caller makes to it are visible through the cache before they are
+                            // A clone is stored, not the caller's own object. Later changes the
+                            // caller makes to it are not visible through the cache until they are
                             // saved.
-                            dictionary.Add(entity.ID, entity);
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
 
@@ -616,9 +617,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
                         Dictionary<int, EmployeeLocation> dictionary = GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // As in Create, the caller's instance replaces the cached one, and the
-                            // two share state from then on.
-                            dictionary[entity.ID] = entity;
+                            // As in Create, a clone of the caller's instance replaces the cached
+                            // one, so the two do not share state.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {
