@@ -270,7 +270,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
             Sql.Write(resultset, Schema.Employee.Team_DefID, entity.Team.ID);
             Sql.Write(resultset, Schema.Employee.PictureInfoID, entity.PictureInfo.ID);
             Sql.Write(resultset, Schema.Employee.Notes, entity.Notes);
-            Sql.Write(resultset, Schema.Employee.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+                Sql.Write(resultset, Schema.Employee.DateCreated, DateTime.Now);
             Sql.Write(resultset, Schema.Employee.LastUpdated, DateTime.Now);
         }
         #endregion
@@ -571,7 +572,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
                         Dictionary<int, Employee> dictionary = GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            dictionary.Add(entity.ID, entity);
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -598,7 +599,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
                         Dictionary<int, Employee> dictionary = GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            dictionary[entity.ID] = entity;
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {
