@@ -185,8 +185,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 		}
 
 		/// <summary>
-		/// ID is never written because the database assigns it on insert. DateCreated and
-		/// LastUpdated are both set to now on every write, including updates, and the entity's own
+		/// ID is never written because the database assigns it on insert. DateCreated is set to
+		/// now only for a new entity, LastUpdated is set to now on every write, and the entity's own
 		/// dates are not changed. Skill must not be null.
 		/// </summary>
 		private void WriteResultset(ResultsetWrapper resultset, EmployeeSkill entity)
@@ -194,7 +194,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 			Sql.Write(resultset, (EmployeeSkillTable.EmployeeID), entity.EmployeeID);
 			Sql.Write(resultset, (EmployeeSkillTable.Skill_DefID), entity.Skill.ID);
 			Sql.Write(resultset, (EmployeeSkillTable.ExpirationDate), entity.ExpirationDate);
-			Sql.Write(resultset, (EmployeeSkillTable.DateCreated), DateTime.Now);
+			if (entity.ID == 0)
+			{
+				Sql.Write(resultset, (EmployeeSkillTable.DateCreated), DateTime.Now);
+			}
 			Sql.Write(resultset, (EmployeeSkillTable.LastUpdated), DateTime.Now);
 		}
 		
