@@ -136,7 +136,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 			// The ID column is never written here. Task must be set, because its ID is read.
 			Sql.Write(resultset, Schema.EmployeeTask.EmployeeID, entity.EmployeeID);
 			Sql.Write(resultset, Schema.EmployeeTask.TaskID, entity.Task.ID);
-			Sql.Write(resultset, Schema.EmployeeTask.DateCreated, DateTime.Now);
+			if (entity.ID == 0)
+			{
+				Sql.Write(resultset, Schema.EmployeeTask.DateCreated, DateTime.Now);
+			}
 			Sql.Write(resultset, Schema.EmployeeTask.LastUpdated, DateTime.Now);
 		}
 
