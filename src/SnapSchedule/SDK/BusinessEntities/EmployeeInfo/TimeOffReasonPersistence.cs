@@ -165,7 +165,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 
         /// <summary>
         /// ID is not written because the database assigns it. Both timestamps use DateTime.Now,
-        /// which is local time, on every create and update.
+        /// which is local time. DateCreated is written on create only, LastUpdated on every create
+        /// and update.
         /// </summary>
         private void WriteResultset(ResultsetWrapper resultset, TimeOffReason entity)
         {
@@ -175,7 +176,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
             Sql.Write(resultset, SE.TimeOffReason.AllDayDuration, entity.AllDayDuration);
             Sql.Write(resultset, SE.TimeOffReason.ForegroundColorValue, entity.ForegroundColorValue);
             Sql.Write(resultset, SE.TimeOffReason.BackgroundColorValue, entity.BackgroundColorValue);
-            Sql.Write(resultset, SE.TimeOffReason.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+            {
+                Sql.Write(resultset, SE.TimeOffReason.DateCreated, DateTime.Now);
+            }
             Sql.Write(resultset, SE.TimeOffReason.LastUpdated, DateTime.Now);
         }
         #endregion
