@@ -160,7 +160,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 			Sql.Write(resultset, Schema.TimeOffRequest.TimeOffReasonID, entity.TimeOffReason.ID);
 			Sql.Write(resultset, Schema.TimeOffRequest.Duration, entity.Duration);
 			Sql.Write(resultset, Schema.TimeOffRequest.Notes, entity.Notes);
-			Sql.Write(resultset, Schema.TimeOffRequest.DateCreated, DateTime.Now);
+			if (entity.ID == 0)
+			{
+				Sql.Write(resultset, Schema.TimeOffRequest.DateCreated, DateTime.Now);
+			}
 			Sql.Write(resultset, Schema.TimeOffRequest.LastUpdated, DateTime.Now);
 		}
 
