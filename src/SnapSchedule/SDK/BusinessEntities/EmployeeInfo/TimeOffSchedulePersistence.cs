@@ -145,8 +145,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 		}
 
 		/// <summary>
-		/// ID is never written; a new record gets its ID back from SaveNewRecord. Both timestamps
-		/// take the local DateTime.Now at the moment of writing.
+		/// ID is never written; a new record gets its ID back from SaveNewRecord. DateCreated takes
+		/// the local DateTime.Now only for a new record; LastUpdated takes it at every write.
 		/// </summary>
 		private void WriteResultset( 
 			ResultsetWrapper resultset, TimeOffSchedule entity )
@@ -157,7 +157,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 			Sql.Write( resultset, Schema.TimeOffSchedule.TimeOffReasonID, entity.TimeOffReason.ID );
 			Sql.Write( resultset, Schema.TimeOffSchedule.Duration, entity.Duration );
 			Sql.Write( resultset, Schema.TimeOffSchedule.Notes, entity.Notes );
-			Sql.Write( resultset, Schema.TimeOffSchedule.DateCreated, DateTime.Now );
+			if ( entity.ID == 0 )
+				Sql.Write( resultset, Schema.TimeOffSchedule.DateCreated, DateTime.Now );
 			Sql.Write( resultset, Schema.TimeOffSchedule.LastUpdated, DateTime.Now );
 		}
 
