@@ -153,22 +153,21 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.FilterInfo
         public FilterEntry Clone()
         {
             // The constructor receives the original references only to satisfy its signature. The
-            // lines below replace each one with its own Clone, so every reference member must be
-            // non-null.
+            // lines below replace each non-null one with its own Clone; null members stay null.
             FilterEntry clone = new FilterEntry(this.shift, this.shiftLocation, this.shiftCategory, this.employee, this.position, this.team, this.employeeLocation, this.employeeHomeLocation, this.skill);
             clone.ID = this.id;
             clone.FilterID = this.filterID;
-            clone.Shift = this.shift.Clone();
-            clone.ShiftLocation = this.shiftLocation.Clone();
-            clone.ShiftCategory = this.shiftCategory.Clone();
+            clone.Shift = this.shift == null ? null : this.shift.Clone();
+            clone.ShiftLocation = this.shiftLocation == null ? null : this.shiftLocation.Clone();
+            clone.ShiftCategory = this.shiftCategory == null ? null : this.shiftCategory.Clone();
             clone.ApplyShiftIsActive = this.applyShiftIsActive;
             clone.ShiftIsActive = this.shiftIsActive;
-            clone.Employee = this.employee.Clone();
-            clone.Position = this.position.Clone();
-            clone.Team = this.team.Clone();
-            clone.EmployeeLocation = this.employeeLocation.Clone();
-            clone.EmployeeHomeLocation = this.employeeHomeLocation.Clone();
-            clone.Skill = this.skill.Clone();
+            clone.Employee = this.employee == null ? null : this.employee.Clone();
+            clone.Position = this.position == null ? null : this.position.Clone();
+            clone.Team = this.team == null ? null : this.team.Clone();
+            clone.EmployeeLocation = this.employeeLocation == null ? null : this.employeeLocation.Clone();
+            clone.EmployeeHomeLocation = this.employeeHomeLocation == null ? null : this.employeeHomeLocation.Clone();
+            clone.Skill = this.skill == null ? null : this.skill.Clone();
             clone.ApplyEmployeeIsActive = this.applyEmployeeIsActive;
             clone.EmployeeIsActive = this.employeeIsActive;
             clone.DateCreated = this.dateCreated;
@@ -186,17 +185,17 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.FilterInfo
             FilterEntry newCopy = new FilterEntry(this.shift, this.shiftLocation, this.shiftCategory, this.employee, this.position, this.team, this.employeeLocation, this.employeeHomeLocation, this.skill);
             newCopy.ID = 0;
             newCopy.FilterID = this.filterID;
-            newCopy.Shift = this.shift.Clone();
-            newCopy.ShiftLocation = this.shiftLocation.Clone();
-            newCopy.ShiftCategory = this.shiftCategory.Clone();
+            newCopy.Shift = this.shift == null ? null : this.shift.Clone();
+            newCopy.ShiftLocation = this.shiftLocation == null ? null : this.shiftLocation.Clone();
+            newCopy.ShiftCategory = this.shiftCategory == null ? null : this.shiftCategory.Clone();
             newCopy.ApplyShiftIsActive = this.applyShiftIsActive;
             newCopy.ShiftIsActive = this.shiftIsActive;
-            newCopy.Employee = this.employee.Clone();
-            newCopy.Position = this.position.Clone();
-            newCopy.Team = this.team.Clone();
-            newCopy.EmployeeLocation = this.employeeLocation.Clone();
-            newCopy.EmployeeHomeLocation = this.employeeHomeLocation.Clone();
-            newCopy.Skill = this.skill.Clone();
+            newCopy.Employee = this.employee == null ? null : this.employee.Clone();
+            newCopy.Position = this.position == null ? null : this.position.Clone();
+            newCopy.Team = this.team == null ? null : this.team.Clone();
+            newCopy.EmployeeLocation = this.employeeLocation == null ? null : this.employeeLocation.Clone();
+            newCopy.EmployeeHomeLocation = this.employeeHomeLocation == null ? null : this.employeeHomeLocation.Clone();
+            newCopy.Skill = this.skill == null ? null : this.skill.Clone();
             newCopy.ApplyEmployeeIsActive = this.applyEmployeeIsActive;
             newCopy.EmployeeIsActive = this.employeeIsActive;
             newCopy.DateCreated = this.dateCreated;
