@@ -164,7 +164,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.FilterInfo {
 								Sql.Write(resultset, Schema.FilterEntry.Skill_DefID, entity.Skill.ID);
 								Sql.Write(resultset, Schema.FilterEntry.ApplyEmployeeIsActive, entity.ApplyEmployeeIsActive);
 								Sql.Write(resultset, Schema.FilterEntry.EmployeeIsActive, entity.EmployeeIsActive);
-								Sql.Write(resultset, Schema.FilterEntry.DateCreated, System.DateTime.Now);
+								if (entity.ID == 0) {
+												Sql.Write(resultset, Schema.FilterEntry.DateCreated, System.DateTime.Now);
+								}
 								Sql.Write(resultset, Schema.FilterEntry.LastUpdated, System.DateTime.Now);
 				}
 
