@@ -154,7 +154,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.FilterInfo
             Sql.Write(resultset, Schema.Filter.Code, entity.Code);
             Sql.Write(resultset, Schema.Filter.Description, entity.Description);
             Sql.Write(resultset, Schema.Filter.FilterType_DefID, entity.FilterType.ID);
-            Sql.Write(resultset, Schema.Filter.DateCreated, System.DateTime.Now);
+            if (entity.ID == 0)
+            {
+                Sql.Write(resultset, Schema.Filter.DateCreated, System.DateTime.Now);
+            }
             Sql.Write(resultset, Schema.Filter.LastUpdated, System.DateTime.Now);
         }
 
@@ -350,9 +353,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.FilterInfo
 
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            // The cache holds the caller's own instance, not a copy; Read and
+                            // The cache holds a copy of the caller's instance; Read and
                             // ReadAll hand out clones of it.
-                            dictionary.Add(entity.ID, entity);
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -380,11 +383,11 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.FilterInfo
                     if (UseDictionary)
                     {
                         Dictionary<int, Filter> dictionary = GetDictionary(connection);
-                        // An updated filter must already be in the cache. The caller's instance
-                        // replaces the cached one.
+                        // An updated filter must already be in the cache. A copy of the caller's
+                        // instance replaces the cached one.
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            dictionary[entity.ID] = entity;
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {
