@@ -123,10 +123,12 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
             Sql.Write(resultset, Schema.DatabaseUpdateLog.IsDeleteAction, entity.IsDeleteAction);
             Sql.Write(resultset, Schema.DatabaseUpdateLog.OldRecordData, entity.OldRecordData);
             Sql.Write(resultset, Schema.DatabaseUpdateLog.NewRecordData, entity.NewRecordData);
-            // DateCreated and LastUpdated are stamped with the local time on every write,
-            // including updates, so the entity's own values for them are never stored. ID is not
+            // DateCreated is stamped with the local time only when a new record is written, and
+            // LastUpdated on every write, so the entity's own values for them are never stored. ID is not
             // written because SaveNewRecord supplies it.
-            Sql.Write(resultset, Schema.DatabaseUpdateLog.DateCreated, DateTime.Now);
+            if (entity.ID == 0) {
+                Sql.Write(resultset, Schema.DatabaseUpdateLog.DateCreated, DateTime.Now);
+            }
             Sql.Write(resultset, Schema.DatabaseUpdateLog.LastUpdated, DateTime.Now);
         }
 
