@@ -140,9 +140,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
             Sql.Write(resultset, Schema.SoftwareVersionHistory.Version, entity.Version);
             Sql.Write(resultset, Schema.SoftwareVersionHistory.Description, entity.Description);
             Sql.Write(resultset, Schema.SoftwareVersionHistory.ReleaseDate, entity.ReleaseDate);
-            // Both columns get the current local time on every Create and Update, so DateCreated
-            // is rewritten on each update. The entity's own timestamps and ID are not written.
-            Sql.Write(resultset, Schema.SoftwareVersionHistory.DateCreated, DateTime.Now);
+            // DateCreated gets the current local time only on Create (ID still 0); LastUpdated gets
+            // it on every Create and Update. The entity's own timestamps and ID are not written.
+            if (entity.ID == 0)
+                Sql.Write(resultset, Schema.SoftwareVersionHistory.DateCreated, DateTime.Now);
             Sql.Write(resultset, Schema.SoftwareVersionHistory.LastUpdated, DateTime.Now);
         }
 
