@@ -133,8 +133,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
 			SynchronizationLogEntry synchronizationLogEntry = new SynchronizationLogEntry(this.synchronizationEntityType, this.synchronizationAction);
 			synchronizationLogEntry.ID = this.id;
 			synchronizationLogEntry.SynchronizationLogID = this.synchronizationLogID;
-			synchronizationLogEntry.SynchronizationEntityType = this.synchronizationEntityType.Clone();
-			synchronizationLogEntry.SynchronizationAction = this.synchronizationAction.Clone();
+			synchronizationLogEntry.SynchronizationEntityType = this.synchronizationEntityType == null ? null : this.synchronizationEntityType.Clone();
+			synchronizationLogEntry.SynchronizationAction = this.synchronizationAction == null ? null : this.synchronizationAction.Clone();
 			synchronizationLogEntry.LocalKey = this.localKey;
 			synchronizationLogEntry.LocalDescription = this.localDescription;
 			synchronizationLogEntry.LocalLastUpdatedTicks = this.localLastUpdatedTicks;
@@ -164,8 +164,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
 			SynchronizationLogEntry synchronizationLogEntry = new SynchronizationLogEntry(this.synchronizationEntityType, this.synchronizationAction);
 			synchronizationLogEntry.ID = 0; // NEW RECORD
 			synchronizationLogEntry.SynchronizationLogID = this.synchronizationLogID;
-			synchronizationLogEntry.SynchronizationEntityType = this.synchronizationEntityType.Clone();
-			synchronizationLogEntry.SynchronizationAction = this.synchronizationAction.Clone();
+			synchronizationLogEntry.SynchronizationEntityType = this.synchronizationEntityType == null ? null : this.synchronizationEntityType.Clone();
+			synchronizationLogEntry.SynchronizationAction = this.synchronizationAction == null ? null : this.synchronizationAction.Clone();
 			synchronizationLogEntry.LocalKey = this.localKey;
 			synchronizationLogEntry.LocalDescription = this.localDescription;
 			synchronizationLogEntry.LocalLastUpdatedTicks = this.localLastUpdatedTicks;
