@@ -243,10 +243,13 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
             Sql.Write(resultset, Schema.SynchronizationLogEntry.RemoteGuid, entity.RemoteGuid);
             Sql.Write(resultset, Schema.SynchronizationLogEntry.RemoteDescription, entity.RemoteDescription);
             Sql.Write(resultset, Schema.SynchronizationLogEntry.RemoteLastUpdatedTicks, entity.RemoteLastUpdatedTicks);
-            // Both timestamps are stamped with local DateTime.Now on every write, Create and
-            // Update alike. The entity's own DateCreated and LastUpdated are never written, and
-            // they are not refreshed on the entity after saving.
-            Sql.Write(resultset, Schema.SynchronizationLogEntry.DateCreated, DateTime.Now);
+            // DateCreated is stamped with local DateTime.Now only when a new record is written
+            // (ID 0); LastUpdated is stamped on every write. The entity's own DateCreated and
+            // LastUpdated are never written, and they are not refreshed on the entity after saving.
+            if (entity.ID == 0)
+            {
+                Sql.Write(resultset, Schema.SynchronizationLogEntry.DateCreated, DateTime.Now);
+            }
             Sql.Write(resultset, Schema.SynchronizationLogEntry.LastUpdated, DateTime.Now);
         }
 
