@@ -188,7 +188,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
             Sql.Write(resultset, Schema.SynchronizationLog.ExternalSourceType_DefID, entity.ExternalSourceType.ID);
             Sql.Write(resultset, Schema.SynchronizationLog.ExternalOptions, entity.ExternalOptions);
             Sql.Write(resultset, Schema.SynchronizationLog.LastSynchronized, entity.LastSynchronized);
-            Sql.Write(resultset, Schema.SynchronizationLog.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+            {
+                Sql.Write(resultset, Schema.SynchronizationLog.DateCreated, DateTime.Now);
+            }
             Sql.Write(resultset, Schema.SynchronizationLog.LastUpdated, DateTime.Now);
         }
 
