@@ -182,11 +182,12 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
             // NullReferenceException here.
             Sql.Write(resultset, Schema.ShiftPatternEntry.ShiftID, entity.Shift.ID);
         
-                    // Both timestamps take the current local time on every write, including
-                    // Update, so DateCreated ends up holding the time of the latest write. The
-                    // entity's own DateCreated and LastUpdated are never written. Neither is ID,
-                    // which SaveNewRecord assigns.
-                    Sql.Write(resultset, Schema.ShiftPatternEntry.DateCreated, DateTime.Now);
+                    // DateCreated takes the current local time only when a new record is written
+                    // (ID still 0); LastUpdated takes it on every write. The entity's own
+                    // DateCreated and LastUpdated are never written. Neither is ID, which
+                    // SaveNewRecord assigns.
+                    if (entity.ID == 0)
+                        Sql.Write(resultset, Schema.ShiftPatternEntry.DateCreated, DateTime.Now);
                 Sql.Write(resultset, Schema.ShiftPatternEntry.LastUpdated, DateTime.Now);
                     }
 
