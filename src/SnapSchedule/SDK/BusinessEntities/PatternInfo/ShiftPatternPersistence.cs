@@ -261,10 +261,11 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
 				resultset,
 				Schema.ShiftPattern.Notes,
 				entity.Notes);
-			Sql.Write(
-				resultset,
-				Schema.ShiftPattern.DateCreated,
-				DateTime.Now);
+			if (entity.ID == 0)
+				Sql.Write(
+					resultset,
+					Schema.ShiftPattern.DateCreated,
+					DateTime.Now);
 			Sql.Write(
 				resultset,
 				Schema.ShiftPattern.LastUpdated,
@@ -542,7 +543,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
 
 						if (dictionary.ContainsKey(entity.ID))
 						{
-							dictionary[entity.ID] = entity;
+							dictionary[entity.ID] = entity.Clone();
 						}
 						else
 						{
