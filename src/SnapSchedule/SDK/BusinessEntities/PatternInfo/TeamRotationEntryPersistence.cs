@@ -182,8 +182,18 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
 			Sql.Write(resultset, Schema.TeamRotationEntry.Team_DefID, entity.Team.ID);
 			Sql.Write(resultset, Schema.TeamRotationEntry.RotationNumber, entity.RotationNumber);
 			Sql.Write(resultset, Schema.TeamRotationEntry.PatternNumber, entity.PatternNumber);
-			Sql.Write(resultset, Schema.TeamRotationEntry.DateCreated, DateTime.Now);
-			Sql.Write(resultset, Schema.TeamRotationEntry.LastUpdated, DateTime.Now);
+			DateTime now = DateTime.Now;
+			if(entity.ID == 0)
+			{
+				entity.DateCreated = now;
+				Sql.Write(resultset, Schema.TeamRotationEntry.DateCreated, now);
+			}
+			else
+			{
+				entity.DateCreated = Sql.ReadDateTime(resultset, Schema.TeamRotationEntry.DateCreated);
+			}
+			entity.LastUpdated = now;
+			Sql.Write(resultset, Schema.TeamRotationEntry.LastUpdated, now);
 		}
 		#endregion
 
