@@ -278,10 +278,11 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
 				resultset,
 				Schema.TeamRotation.Notes,
 				entity.Notes);
-			Sql.Write(
-				resultset,
-				Schema.TeamRotation.DateCreated,
-				DateTime.Now);
+			if (entity.ID == 0)
+				Sql.Write(
+					resultset,
+					Schema.TeamRotation.DateCreated,
+					DateTime.Now);
 			Sql.Write(
 				resultset,
 				Schema.TeamRotation.LastUpdated,
