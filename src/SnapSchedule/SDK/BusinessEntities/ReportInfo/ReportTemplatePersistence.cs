@@ -166,9 +166,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ReportInfo
             Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.ReportTemplate.IsDefault, entity.IsDefault);
             Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.ReportTemplate.FileData, entity.FileData);
             Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.ReportTemplate.DefaultFileData, entity.DefaultFileData);
-            // Both timestamps take the local clock at the moment of writing, for inserts and
-            // updates alike; the entity's own values for them are not written.
-            Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.ReportTemplate.DateCreated, DateTime.Now);
+            // LastUpdated takes the local clock at the moment of writing; DateCreated does so only
+            // for inserts and otherwise keeps the stored value. The entity's own values are not written.
+            Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.ReportTemplate.DateCreated, entity.ID == 0 ? DateTime.Now : Sql.ReadDateTime(resultset, TORSATRA.SnapSchedule.SDK.Schema.ReportTemplate.DateCreated));
             Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.ReportTemplate.LastUpdated, DateTime.Now);
         }
 
@@ -399,9 +399,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ReportInfo
 
                         if(!dictionary.ContainsKey(entity.ID))
                         {
-                            // The caller's own object goes into the cache, not a clone, so later
-                            // changes to it show up in the cache before any save.
-                            dictionary.Add(entity.ID, entity);
+                            // A clone goes into the cache, so later changes to the caller's
+                            // object do not reach the cache before a save.
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -435,8 +435,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ReportInfo
 
                         if(dictionary.ContainsKey(entity.ID))
                         {
-                            // The caller's object replaces the cached entry.
-                            dictionary[entity.ID] = entity;
+                            // A clone of the caller's object replaces the cached entry.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {
