@@ -65,7 +65,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 	            openShiftAssignmentID = 0;
 	            statusValue = 1;
 	            // Only this constructor guarantees a non-null Employee. Clone and CopyNew call
-	            // employee.Clone() and need one.
+	            // employee.Clone() only when one is present.
 	            this.employee = new TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo.Employee();
 	            dateOffset = 0;
 	            notes = String.Empty;
@@ -144,7 +144,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
             clone.ID = id;
                 clone.OpenShiftAssignmentID = openShiftAssignmentID;
                 clone.StatusValue = statusValue;
-                clone.Employee = employee.Clone();
+                clone.Employee = employee == null ? null : employee.Clone();
                 clone.DateOffset = dateOffset;
                 clone.Notes = notes;
                 clone.DateCreated = dateCreated;
@@ -168,7 +168,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
             copy.ID = 0;
                 copy.OpenShiftAssignmentID = openShiftAssignmentID;
                 copy.StatusValue = statusValue;
-                copy.Employee = employee.Clone();
+                copy.Employee = employee == null ? null : employee.Clone();
                 copy.DateOffset = dateOffset;
                 copy.Notes = notes;
                 copy.DateCreated = dateCreated;
