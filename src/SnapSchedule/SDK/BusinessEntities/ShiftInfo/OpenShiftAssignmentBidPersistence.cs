@@ -69,7 +69,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                     resultset.Dispose();
 
                 // ID comes first because SeekRecord looks rows up by ID. WriteResultset writes
-                // every column except ID, which the table assigns on insert.
+                // every column except ID, which the table assigns on insert, and writes
+                // DateCreated only on insert.
                 resultset = Sql.CreateUpdateableResultset(connection, Schema.OpenShiftAssignmentBid.ID, Schema.OpenShiftAssignmentBid.OpenShiftAssignmentID, Schema.OpenShiftAssignmentBid.StatusValue, Schema.OpenShiftAssignmentBid.EmployeeID, Schema.OpenShiftAssignmentBid.DateOffset, Schema.OpenShiftAssignmentBid.Notes, Schema.OpenShiftAssignmentBid.DateCreated, Schema.OpenShiftAssignmentBid.LastUpdated);
             }
             return resultset;
@@ -162,7 +163,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
             // entity.Employee must be non-null, or this throws.
             Sql.Write(resultset, Schema.OpenShiftAssignmentBid.EmployeeID, entity.Employee.ID);            Sql.Write(resultset, Schema.OpenShiftAssignmentBid.DateOffset, entity.DateOffset);
             Sql.Write(resultset, Schema.OpenShiftAssignmentBid.Notes, entity.Notes);
-            Sql.Write(resultset, Schema.OpenShiftAssignmentBid.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+                Sql.Write(resultset, Schema.OpenShiftAssignmentBid.DateCreated, DateTime.Now);
             Sql.Write(resultset, Schema.OpenShiftAssignmentBid.LastUpdated, DateTime.Now);
         }
 
