@@ -261,10 +261,12 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo {
             Sql.Write(resultset, OpenShiftAssignmentSchema.AdjustedDuration, entity.AdjustedDuration);
             Sql.Write(resultset, OpenShiftAssignmentSchema.AdjustedUnpaidDuration, entity.AdjustedUnpaidDuration);
             Sql.Write(resultset, OpenShiftAssignmentSchema.Notes, entity.Notes);
-            // WriteResultset serves both Create and Update, so both timestamps take the local time
-            // of every save, including DateCreated on an update. The entity's own DateCreated and
-            // LastUpdated in memory are not changed here.
-            Sql.Write(resultset, OpenShiftAssignmentSchema.DateCreated, DateTime.Now);
+            // WriteResultset serves both Create and Update. DateCreated takes the local time only
+            // on create (ID still 0), and LastUpdated takes it on every save. The entity's own
+            // DateCreated and LastUpdated in memory are not changed here.
+            if (entity.ID == 0) {
+                Sql.Write(resultset, OpenShiftAssignmentSchema.DateCreated, DateTime.Now);
+            }
             Sql.Write(resultset, OpenShiftAssignmentSchema.LastUpdated, DateTime.Now);
         }
         #endregion
