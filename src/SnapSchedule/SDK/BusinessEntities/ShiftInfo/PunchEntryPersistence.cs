@@ -218,7 +218,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 			Sql.Write(resultset, Schema.PunchEntry.Notes, entity.Notes);
 			Sql.Write(resultset, Schema.PunchEntry.IsAdjusted, entity.IsAdjusted);
 			Sql.Write(resultset, Schema.PunchEntry.DateOffset, entity.DateOffset);
-			Sql.Write(resultset, Schema.PunchEntry.DateCreated, DateTime.Now);
+			if (entity.ID == 0)
+			{
+				Sql.Write(resultset, Schema.PunchEntry.DateCreated, DateTime.Now);
+			}
 			Sql.Write(resultset, Schema.PunchEntry.LastUpdated, DateTime.Now);
 		}
 
