@@ -216,7 +216,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 
 		/// <summary>
 		/// ID is not written because SaveNewRecord assigns it on insert. The entity's DateCreated
-		/// and LastUpdated are ignored, and both columns get the local DateTime.Now at write time.
+		/// and LastUpdated are ignored. DateCreated gets the local DateTime.Now only on insert, and
+		/// LastUpdated gets it at every write.
 		/// Shift and Employee must be non-null.
 		/// </summary>
 		private void WriteResultset(ResultsetWrapper resultset, Punch entity)
@@ -231,7 +232,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 			
 			Sql.Write(resultset, Schema.Punch.SnapshotAssignmentDuration, entity.SnapshotAssignmentDuration);
 			
-			Sql.Write(resultset, Schema.Punch.DateCreated, DateTime.Now);
+			if (entity.ID == 0)
+			{
+				Sql.Write(resultset, Schema.Punch.DateCreated, DateTime.Now);
+			}
 			
 			Sql.Write(resultset, Schema.Punch.LastUpdated, DateTime.Now);
 			
