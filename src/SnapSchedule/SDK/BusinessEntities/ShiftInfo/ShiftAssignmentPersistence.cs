@@ -172,7 +172,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 			Sql.Write(resultset, Schema.ShiftAssignment.AdjustedDuration, entity.AdjustedDuration);
 			Sql.Write(resultset, Schema.ShiftAssignment.AdjustedUnpaidDuration, entity.AdjustedUnpaidDuration);
 			Sql.Write(resultset, Schema.ShiftAssignment.Notes, entity.Notes);
-			Sql.Write(resultset, Schema.ShiftAssignment.DateCreated, DateTime.Now);
+			if (entity.ID == 0)
+				Sql.Write(resultset, Schema.ShiftAssignment.DateCreated, DateTime.Now);
 			Sql.Write(resultset, Schema.ShiftAssignment.LastUpdated, DateTime.Now);
 		}
   #endregion
