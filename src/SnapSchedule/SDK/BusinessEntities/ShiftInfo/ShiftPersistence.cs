@@ -221,9 +221,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 			Sql.Write(resultset, Schema.Shift.AssociationDateOffset, entity.AssociationDateOffset);
 			Sql.Write(resultset, Schema.Shift.IsActive, entity.IsActive);
 			Sql.Write(resultset, Schema.Shift.CustomInfoID, entity.CustomInfo.ID);
-            // Both timestamps get the local current time on every write, whether creating or
-            // updating.
-            Sql.Write(resultset, Schema.Shift.DateCreated, DateTime.Now);
+            // The creation time is written only for a new shift; the update time on every write.
+            if (entity.ID == 0)
+                Sql.Write(resultset, Schema.Shift.DateCreated, DateTime.Now);
             Sql.Write(resultset, Schema.Shift.LastUpdated, DateTime.Now);
         }
 
@@ -456,15 +456,15 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                 success &= table.SaveNewRecord(out newID);
                 if (success)
                 {
-                    // The caller's own object goes into the cache, not a copy. Later edits to it
-                    // by the caller change the cached shift until it is read again.
+                    // A copy goes into the cache, so later edits by the caller do not change the
+                    // cached shift.
                     entity.ID = newID;
                     entity.IsDirty = false;
                     if (this.UseDictionary)
                     {
                         Dictionary<int, Shift> dict = GetDictionary(connection);
                         if (!dict.ContainsKey(entity.ID))
-                            dict.Add(entity.ID, entity);
+                            dict.Add(entity.ID, entity.Clone());
                     }
                 }
             }
@@ -488,7 +488,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                     {
                         Dictionary<int, Shift> dict = GetDictionary(connection);
                         if (dict.ContainsKey(entity.ID))
-                            dict[entity.ID] = entity;
+                            dict[entity.ID] = entity.Clone();
                         else
                         {
                             // A shift updated in the database but missing from this thread's cache
