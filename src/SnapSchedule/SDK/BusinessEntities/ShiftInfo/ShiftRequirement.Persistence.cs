@@ -178,8 +178,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 
         /// <summary>
         /// The ID column is not written. Shift, Position, Skill and AssignmentReason must be
-        /// non-null. Both timestamp columns receive the current local time on every write, not the
-        /// entity's own values.
+        /// non-null. DateCreated receives the current local time only for a new entity (ID 0), and
+        /// LastUpdated on every write, not the entity's own values.
         /// </summary>
         private void WriteResultset(ResultsetWrapper resultset, ShiftRequirement entity)
         {
@@ -190,7 +190,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
             Sql.Write(resultset, ShiftRequirementTable.Date, entity.Date);
             Sql.Write(resultset, ShiftRequirementTable.RequiredCount, entity.RequiredCount);
             Sql.Write(resultset, ShiftRequirementTable.Notes, entity.Notes);
-            Sql.Write(resultset, ShiftRequirementTable.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+            {
+                Sql.Write(resultset, ShiftRequirementTable.DateCreated, DateTime.Now);
+            }
             Sql.Write(resultset, ShiftRequirementTable.LastUpdated, DateTime.Now);
         }
 
