@@ -195,7 +195,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
             Sql.Write(resultset, Schema.Task.Notes, entity.Notes);
             Sql.Write(resultset, Schema.Task.IsActive, entity.IsActive);
             Sql.Write(resultset, Schema.Task.CustomInfoID, entity.CustomInfo.ID);
-            Sql.Write(resultset, Schema.Task.DateCreated, DateTime.Now);
+            if (entity.ID == 0) { Sql.Write(resultset, Schema.Task.DateCreated, DateTime.Now); }
             Sql.Write(resultset, Schema.Task.LastUpdated, DateTime.Now);
         }
 
