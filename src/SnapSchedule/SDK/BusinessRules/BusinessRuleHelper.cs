@@ -81,6 +81,7 @@ public class BusinessRuleHelper
 		// Clean up.
 		brushFlag.Dispose();
 		penOutline.Dispose();
+		g.Dispose();
 
 		return image;
 	}
