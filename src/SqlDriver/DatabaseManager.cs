@@ -203,16 +203,20 @@ namespace TORSATRA.SqlDriver
 			if (this.isReadOnly == false && LockDatabase(dbFilename) == false)
 			{
 				EventManager.TraceError("Unable to place a lock on database {0}.", dbFilename);
+				UnlockDatabase();
+				DeleteFile(tmpFilename);
 				return false;
 			}
 
 			// Try and connect to the temporary database
 			bool authenticationOK = false;
 			// The password is only checked after the copy and the lock, so a wrong password
-			// returns false with the hidden copy left on disk and the original still locked.
+			// releases the lock and deletes the hidden copy before returning false.
 			if (Sql.ConnectionManager.TestConnectionPassword(GetConnectionString(tmpFilename, password), out authenticationOK) == false)
 			{
 				EventManager.TraceError("Unable to connect to database {0}.", tmpFilename);
+				UnlockDatabase();
+				DeleteFile(tmpFilename);
 				return false;
 			}
 

@@ -288,6 +288,7 @@ namespace TORSATRA.SqlDriver.SDK
                 if (!LockDatabase(dbFilename))
                 {
                     EventManager.TraceError("Unable to place a lock on database {0}.", dbFilename);
+                    DeleteFile(tempFilename);
                     return false;
                 }
             }
