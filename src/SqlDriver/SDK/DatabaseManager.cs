@@ -297,11 +297,13 @@ namespace TORSATRA.SqlDriver.SDK
             // Note: we test the connection first without registering a live connection, which
             // allows us to detected password mismatches without failing.
             bool passwordFailed = false;
-            // A failure here leaves the lock and the hidden copy in place, and the saved fields
-            // are not set yet.
+            // A failure here releases the lock and deletes the hidden copy, because the saved
+            // fields are not set yet.
             if (!Sql.ConnectionManager.TestConnectionPassword(GetConnectionString(tempFilename, password), out passwordFailed))
             {
                 EventManager.TraceError("Unable to connect to database {0}.", tempFilename);
+                if (!this.isReadOnly) { UnlockDatabase(); }
+                DeleteFile(tempFilename);
                 return false;
             }
 
