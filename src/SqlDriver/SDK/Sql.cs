@@ -177,8 +177,8 @@ namespace TORSATRA.SqlDriver.SDK
 		#region SetParameterMethods
 
 		/// <summary>
-		/// The value is routed by its exact runtime type, so derived types such as Bitmap fail the
-		/// Image check and end up in Fail. A null value throws on GetType. Guid has an overload of
+		/// The value is routed by its exact runtime type, except that any Image, such as a Bitmap,
+		/// goes to the Image overload. A null value throws on GetType. Guid has an overload of
 		/// its own but is not routed from here.
 		/// </summary>
 		internal static void SetObjectParameter(CommandWrapper commandWrapper, string parameterName, Field field, object value)
@@ -215,7 +215,7 @@ namespace TORSATRA.SqlDriver.SDK
 			{
 				SetParameter(commandWrapper, parameterName, field, (decimal)value);
 			}
-			else if (value.GetType() == typeof(System.Drawing.Image))
+			else if (value is System.Drawing.Image)
 			{
 				SetParameter(commandWrapper, parameterName, field, (System.Drawing.Image)value);
 			}
@@ -1366,10 +1366,9 @@ namespace TORSATRA.SqlDriver.SDK
 		}
 		internal static void AddColumn(DataTable table, Field field, TimeSpan defaultValue)
 		{
-			// The default is offset from DateTime's zero value and not from BaseDate. ReadTime
-			// would subtract BaseDate from this default.
+			// The default is offset from BaseDate, so ReadTime gives the same span back.
 			DataColumn column = table.Columns.Add(field.Name, typeof(DateTime));
-			column.DefaultValue = new DateTime().Add(defaultValue);
+			column.DefaultValue = BaseDate.Add(defaultValue);
 		}
 		internal static void AddColumn(DataTable table, Field field, decimal defaultValue)
 		{
@@ -1383,9 +1382,9 @@ namespace TORSATRA.SqlDriver.SDK
 		}
 		internal static void AddColumn(DataTable table, Field field, Color defaultValue)
 		{
-			// field.Type is Color here, but the default is an int. The other AddColumn maps Color
-			// to an int column.
-			DataColumn column = table.Columns.Add(field.Name, field.Type);
+			// field.Type is Color here, and as in the other AddColumn it is held in an int column
+			// with an int default.
+			DataColumn column = table.Columns.Add(field.Name, typeof(int));
 			column.DefaultValue = defaultValue.ToArgb();
 		}
 		
@@ -1453,7 +1452,10 @@ namespace TORSATRA.SqlDriver.SDK
 			// can't be changed there, so the datasets are cleared before the new relation is built
 			parentTable.DataSet.Tables.Clear();
 			parentTable.TableName = "Table";
-			childTable.DataSet.Tables.Clear();
+			if (childTable.DataSet != null)
+			{
+				childTable.DataSet.Tables.Clear();
+			}
 			childTable.TableName = "Table1";
 
 			DataSet setWithRelation = new DataSet()
@@ -1541,7 +1543,7 @@ namespace TORSATRA.SqlDriver.SDK
 			// remove rows without child reference if its an equijoin
 			if (joinType == TableJoinType.Join)
 			{
-				foreach (DataRow leftRow in table1a.Rows)
+				foreach (DataRow leftRow in table1a.Select())
 				{
 					if (leftRow.GetParentRow(table1a.ParentRelations[0]) == null)
 					{
