@@ -173,8 +173,8 @@ namespace TORSATRA.SqlDriver
         }
 
         /// <summary>
-        /// Dispatch uses the exact runtime type, so subclasses are not matched. This matters for
-        /// Image, where a Bitmap instance falls through to Fail. Guid has an overload but no branch
+        /// Dispatch uses the exact runtime type, so subclasses are not matched, except for
+        /// Image, where a Bitmap instance is matched too. Guid has an overload but no branch
         /// here. A null value throws NullReferenceException when GetType is called.
         /// </summary>
         public static void SetObjectParameter(CommandWrapper commandWrapper, String parameterName, Field field, object value)
@@ -187,7 +187,7 @@ namespace TORSATRA.SqlDriver
             else if (value.GetType() == typeof(bool)) SetParameter(commandWrapper, parameterName, field, (bool)value);
             else if (value.GetType() == typeof(byte[])) SetParameter(commandWrapper, parameterName, field, (byte[])value);
             else if (value.GetType() == typeof(decimal)) SetParameter(commandWrapper, parameterName, field, (decimal)value);
-            else if (value.GetType() == typeof(Image)) SetParameter(commandWrapper, parameterName, field, (Image)value);
+            else if (value is Image) SetParameter(commandWrapper, parameterName, field, (Image)value);
             else if (value.GetType() == typeof(Color)) SetParameter(commandWrapper, parameterName, field, (Color)value);
             else if (value.GetType() == typeof(long)) SetParameter(commandWrapper, parameterName, field, (long)value);
             else if (value.GetType() == typeof(short)) SetParameter(commandWrapper, parameterName, field, (short)value);
@@ -1061,14 +1061,13 @@ namespace TORSATRA.SqlDriver
         }
 
         /// <summary>
-        /// The default here is built from DateTime.MinValue (year 1), not from BaseDate as Write
-        /// and ReadTime use. Reading this default through ReadTime therefore does not give back
-        /// defaultValue.
+        /// The default here is built from BaseDate, as Write and ReadTime use. Reading this
+        /// default through ReadTime therefore gives back defaultValue.
         /// </summary>
         public static void AddColumn(DataTable table, Field field, TimeSpan defaultValue)
         {
             DataColumn dataColumn = table.Columns.Add(field.Name, typeof(DateTime));
-            dataColumn.DefaultValue = new DateTime().Add(defaultValue);
+            dataColumn.DefaultValue = BaseDate.Add(defaultValue);
         }
 
         public static void AddColumn(DataTable table, Field field, decimal defaultValue)
@@ -1084,12 +1083,12 @@ namespace TORSATRA.SqlDriver
         }
 
         /// <summary>
-        /// This column is created with field.Type, but an int ARGB is assigned as its default, so
-        /// the two must be compatible. The one-argument AddColumn stores Color as int instead.
+        /// This column is created as int and an int ARGB is assigned as its default, the same
+        /// way the one-argument AddColumn stores Color.
         /// </summary>
         public static void AddColumn(DataTable table, Field field, Color defaultValue)
         {
-            DataColumn dataColumn = table.Columns.Add(field.Name, field.Type);
+            DataColumn dataColumn = table.Columns.Add(field.Name, typeof(int));
             dataColumn.DefaultValue = defaultValue.ToArgb();
         }
 
@@ -1141,11 +1140,12 @@ namespace TORSATRA.SqlDriver
         /// </summary>
         public static DataSet MergeTables(DataTable parentTable, DataTable childTable, Field parentField, Field childField)
         {
+            DataSet childDataSet = childTable.DataSet;
             parentTable.DataSet.Tables.Clear();
             // These names match the default names that a DataSet gives its first and second
             // tables.
             parentTable.TableName = "Table";
-            childTable.DataSet.Tables.Clear();
+            childDataSet.Tables.Clear();
             childTable.TableName = "Table1";
             DataSet dataSet = new DataSet();
             dataSet.Tables.Add(parentTable);
@@ -1237,6 +1237,7 @@ namespace TORSATRA.SqlDriver
             // LeftJoin keeps every left row.
             if (joinType == TableJoinType.Join)
             {
+                table1.AcceptChanges();
                 foreach (DataRow row in table1.Rows)
                 {
                     if (row.GetParentRow(table1.ParentRelations[0]) == null) row.Delete();
