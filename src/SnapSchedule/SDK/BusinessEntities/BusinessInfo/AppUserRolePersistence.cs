@@ -210,8 +210,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
         private void WriteResultset(ResultsetWrapper resultset, AppUserRole entity)
         {
 			// ID is not written. On create it comes back from SaveNewRecord, and on update it is
-			// the seek key. DateCreated and LastUpdated are both set to the current local time on
-			// every write, updates included. The entity's own date properties are left unchanged.
+			// the seek key. DateCreated is set to the current local time on create only, and
+			// LastUpdated on every write. The entity's own date properties are left unchanged.
 			Sql.Write(resultset, Schema.AppUserRole.Description, entity.Description);
 			Sql.Write(resultset, Schema.AppUserRole.Privileges1, entity.Privileges1);
 			Sql.Write(resultset, Schema.AppUserRole.Privileges2, entity.Privileges2);
@@ -219,7 +219,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 			Sql.Write(resultset, Schema.AppUserRole.Privileges4, entity.Privileges4);
 			Sql.Write(resultset, Schema.AppUserRole.Privileges5, entity.Privileges5);
 			Sql.Write(resultset, Schema.AppUserRole.Notes, entity.Notes);
-			Sql.Write(resultset, Schema.AppUserRole.DateCreated, System.DateTime.Now);
+			if (entity.ID == 0)
+				Sql.Write(resultset, Schema.AppUserRole.DateCreated, System.DateTime.Now);
 			Sql.Write(resultset, Schema.AppUserRole.LastUpdated, System.DateTime.Now);
         }
 		# endregion Private Methods

@@ -153,7 +153,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 			Sql.Write( resultset, Schema.AvailabilitySchedule.DayValue, entity.DayValue );
 			Sql.Write( resultset, Schema.AvailabilitySchedule.StartTime, entity.StartTime );
 			Sql.Write( resultset, Schema.AvailabilitySchedule.EndTime, entity.EndTime );
-			Sql.Write( resultset, Schema.AvailabilitySchedule.DateCreated, DateTime.Now );
+			if ( entity.ID == 0 )
+				Sql.Write( resultset, Schema.AvailabilitySchedule.DateCreated, DateTime.Now );
 			Sql.Write( resultset, Schema.AvailabilitySchedule.LastUpdated, DateTime.Now );
 		}
 

@@ -147,9 +147,11 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
             // ID is not written here; a new record gets its ID from SaveNewRecord.
             Sql.Write(resultset, ShiftPremiumPolicyDateSchema.ShiftPremiumPolicyID, entity.ShiftPremiumPolicyID);
             Sql.Write(resultset, ShiftPremiumPolicyDateSchema.Date, entity.Date);
-            // Both timestamps get the current time on every write, updates included. The entity's
-            // own timestamps are never written, and the new values are not copied back to it.
-            Sql.Write(resultset, ShiftPremiumPolicyDateSchema.DateCreated, DateTime.Now);
+            // DateCreated gets the current time on create only, LastUpdated on every write. The
+            // entity's own timestamps are never written, and the new values are not copied back
+            // to it.
+            if (entity.ID == 0)
+                Sql.Write(resultset, ShiftPremiumPolicyDateSchema.DateCreated, DateTime.Now);
             Sql.Write(resultset, ShiftPremiumPolicyDateSchema.LastUpdated, DateTime.Now);
         }
 

@@ -196,8 +196,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
         }
 
         /// <summary>
-        /// Writes every column except ID. Both timestamps are set to the current local time on
-        /// every call, so Update also sets DateCreated.
+        /// Writes every column except ID, and DateCreated only on create. LastUpdated is set to
+        /// the current local time on every call.
         /// </summary>
         private void WriteResultset(ResultsetWrapper resultset, ShiftPremiumPolicy entity)
         {            
@@ -221,7 +221,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
             Sql.Write(resultset, Schema.ShiftPremiumPolicy.IsOnCallRateMulitiplier, entity.IsOnCallRateMulitiplier);
             Sql.Write(resultset, Schema.ShiftPremiumPolicy.OnCallRateMultiplier, entity.OnCallRateMultiplier);
             Sql.Write(resultset, Schema.ShiftPremiumPolicy.IncludeOnCallInOvertimeCalculation, entity.IncludeOnCallInOvertimeCalculation);
-            Sql.Write(resultset, Schema.ShiftPremiumPolicy.DateCreated, DateTime.Now);
+            if (entity.ID == 0)
+                Sql.Write(resultset, Schema.ShiftPremiumPolicy.DateCreated, DateTime.Now);
             Sql.Write(resultset, Schema.ShiftPremiumPolicy.LastUpdated, DateTime.Now);
         }
 

@@ -158,9 +158,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 			Sql.Write(resultset, Schema.ShiftPremiumPolicyShift.ShiftPremiumPolicyID, entity.ShiftPremiumPolicyID);
 			// entity.Shift must not be null.
 			Sql.Write(resultset, Schema.ShiftPremiumPolicyShift.ShiftID, entity.Shift.ID);
-			// Both timestamps get the current time on every write, so Update also resets
-			// DateCreated.
-			Sql.Write(resultset, Schema.ShiftPremiumPolicyShift.DateCreated, DateTime.Now);
+			// DateCreated gets the current time on create only, LastUpdated on every write.
+			if (entity.ID == 0)
+				Sql.Write(resultset, Schema.ShiftPremiumPolicyShift.DateCreated, DateTime.Now);
 			Sql.Write(resultset, Schema.ShiftPremiumPolicyShift.LastUpdated, DateTime.Now);
 		}
 
