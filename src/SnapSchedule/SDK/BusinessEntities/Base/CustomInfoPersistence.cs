@@ -521,13 +521,13 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
 					entity.ID = identity;
 					entity.IsDirty = false;
 
-					// The caller's own object goes into the cache, not a copy.
+					// A copy of the caller's object goes into the cache, not the object itself.
 					if (this.UseDictionary)
 					{
 						Dictionary<int, CustomInfo> dict = GetDictionary(connection);
 						
 						if (!dict.ContainsKey(entity.ID))
-							dict.Add(entity.ID, entity);
+							dict.Add(entity.ID, entity.Clone());
 					}
 				}
 			}
@@ -556,12 +556,12 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
 
 					if (this.UseDictionary)
 					{
-						// The caller's object replaces the cached entry. An ID that is in the
+						// A copy of the caller's object goes into the cache. An ID that is in the
 						// table but not in the cache is reported through ArgumentValidation.Fail.
 						Dictionary<int, CustomInfo> dict = GetDictionary(connection);
 						
 						if (dict.ContainsKey(entity.ID))
-							dict[entity.ID] = entity;
+							dict[entity.ID] = entity.Clone();
 						else
 							ArgumentValidation.Fail("Could not update CustomInfo with ID={0} in dictionary.", entity.ID);
 					}

@@ -329,9 +329,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
 						Dictionary<int, DefinitionCategory> dictionary = GetDictionary(connection);
 						if (!dictionary.ContainsKey(entity.ID))
 						{
-							// The caller's own object goes into the cache, not a copy. Later edits
-							// to it show in the cache before they are saved.
-							dictionary.Add(entity.ID, entity);
+							// A copy of the caller's object is cached. Later edits to it do not
+							// show in the cache before they are saved.
+							dictionary.Add(entity.ID, entity.Clone());
 						}
 					}				
 				}
@@ -357,9 +357,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
 						Dictionary<int, DefinitionCategory> dictionary = GetDictionary(connection);
 						if (dictionary.ContainsKey(entity.ID))
 						{
-							// The cached entry is replaced by the caller's object itself, which is
-							// shared in the same way as in Create.
-							dictionary[entity.ID] = entity;
+							// The cached entry is replaced by a copy of the caller's object, in the
+							// same way as in Create.
+							dictionary[entity.ID] = entity.Clone();
 						}
 						else
 						{

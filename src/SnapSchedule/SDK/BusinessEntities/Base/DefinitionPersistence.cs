@@ -444,9 +444,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Base
                         Dictionary<int, Definition> dictionary = this.GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // This also replaces the cached entry with the caller's instance
-                            // rather than a copy.
-                            dictionary[entity.ID] = entity;
+                            // This also replaces the cached entry with a copy of the caller's
+                            // instance.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {

@@ -366,9 +366,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         // the insert, and the guard avoids a duplicate-key exception.
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            // The caller's own object is cached, not a clone, so later edits to it
-                            // change the cached entry.
-                            dictionary.Add(entity.ID, entity);
+                            // A clone of the caller's object is cached, so later edits to it do not
+                            // change the cached entry until saved.
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -395,9 +395,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         Dictionary<int, AppUserPreference> dictionary = GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // The cached entry is replaced by the caller's object, so later edits
-                            // to it change the cached entry.
-                            dictionary[entity.ID] = entity;
+                            // The cached entry is replaced by a copy of the caller's object, so
+                            // later edits to it do not change the cached entry until saved.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {

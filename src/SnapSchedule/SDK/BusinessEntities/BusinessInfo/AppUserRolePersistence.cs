@@ -491,9 +491,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 
                         if (!columnDictionary.ContainsKey(entity.ID))
                         {
-                            // The caller's own object is cached, not a clone. Later changes the
-                            // caller makes to it show up in the cache until the cache is rebuilt.
-                            columnDictionary.Add(entity.ID, entity);
+                            // A clone of the caller's object is cached. Later changes the caller
+                            // makes to it do not show up in the cache until they are saved.
+                            columnDictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -534,9 +534,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 
                         if (columnDictionary.ContainsKey(entity.ID))
                         {
-                            // The caller's object replaces the cached one, so the cache and the
-                            // caller share the same instance from here on.
-                            columnDictionary[entity.ID] = entity;
+                            // A copy of the caller's object replaces the cached one, so edits the
+                            // caller makes later do not reach the cache until saved.
+                            columnDictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {

@@ -25,8 +25,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 
         /// <summary>
         /// Cache of every row keyed by ID. Read and ReadAll hand out clones, so edits to a returned
-        /// object leave the cached entry unchanged, while Create and Update store the caller's own
-        /// object here.
+        /// object leave the cached entry unchanged, and Create and Update store a clone of the
+        /// caller's object here.
         /// </summary>
         Dictionary<int, Configuration> dictionary;
 
@@ -484,8 +484,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 
                         if(!dict.ContainsKey(entity.ID))
                         {
-                            // The caller's object itself goes into the cache, not a clone.
-                            dict.Add(entity.ID, entity);
+                            // A clone of the caller's object goes into the cache.
+                            dict.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -517,9 +517,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 
                         if(dict.ContainsKey(entity.ID))
                         {
-                            // The cached entry is replaced by the caller's object, so later
-                            // changes to that object show up in the cache.
-                            dict[entity.ID] = entity;
+                            // The cached entry is replaced by a clone of the caller's object, so
+                            // later changes to that object do not show up in the cache until saved.
+                            dict[entity.ID] = entity.Clone();
                         }
                         else
                         {

@@ -408,8 +408,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         Dictionary<int, Location> dictionary = GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // Stores the caller's instance, children included, not a clone.
-                            dictionary[entity.ID] = entity;
+                            // Stores a clone of the caller's instance, children included.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {

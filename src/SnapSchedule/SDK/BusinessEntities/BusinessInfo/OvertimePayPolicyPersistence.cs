@@ -382,8 +382,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         Dictionary<int, OvertimePayPolicy> dictionary = GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            // The caller's own instance goes into the cache, not a copy.
-                            dictionary.Add(entity.ID, entity);
+                            // A copy of the caller's instance goes into the cache.
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -411,8 +411,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                         Dictionary<int, OvertimePayPolicy> dictionary = GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // Replaces the cached policy with the caller's instance.
-                            dictionary[entity.ID] = entity;
+                            // Replaces the cached policy with a copy of the caller's instance.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {

@@ -317,8 +317,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 			{
 				WriteResultset( resultset, entity );
 				int id = 0;
-				// On success, the entity passed in gets the new ID and is itself stored in the
-				// cache under that ID.
+				// On success, the entity passed in gets the new ID and a clone of it is stored in
+				// the cache under that ID.
 				result &= resultset.SaveNewRecord( out id );
 				if ( result )
 				{
@@ -328,7 +328,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 					{
 						Dictionary<int, AvailabilitySchedule> dictionary = GetDictionary( connection );
 						if ( !dictionary.ContainsKey( entity.ID ) )
-							dictionary.Add( entity.ID, entity );
+							dictionary.Add( entity.ID, entity.Clone() );
 					}
 				}
 			}
@@ -355,7 +355,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 						// The cache must already hold every stored ID, so a miss here fails
 						// validation instead of adding the entity.
 						if ( dictionary.ContainsKey( entity.ID ) )
-							dictionary[entity.ID] = entity;
+							dictionary[entity.ID] = entity.Clone();
 						else
 							ArgumentValidation.Fail( "Could not update AvailabilitySchedule with ID={0} in dictionary.", entity.ID );
 					}

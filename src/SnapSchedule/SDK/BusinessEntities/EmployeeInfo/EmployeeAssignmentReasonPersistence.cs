@@ -399,9 +399,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 
                 if (success)
                 {
-                    // The new ID is known only after SaveNewRecord. The caller's own object, not a
-                    // clone, goes into the cache, so later changes to that object also change the
-                    // cached entry.
+                    // The new ID is known only after SaveNewRecord. A clone of the caller's object
+                    // goes into the cache, so later changes to that object do not change the
+                    // cached entry until saved.
                     entity.ID = createdID; // And finally set the new auto incremented ID...
                     entity.IsDirty = false;
 
@@ -411,7 +411,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            dictionary.Add(entity.ID, entity);
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -445,9 +445,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // The caller's object replaces the cached one, so it is shared with
-                            // the cache from here on.
-                            dictionary[entity.ID] = entity;
+                            // A copy of the caller's object replaces the cached one, so it is not
+                            // shared with the cache.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {

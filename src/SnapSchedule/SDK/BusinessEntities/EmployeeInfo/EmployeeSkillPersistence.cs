@@ -421,9 +421,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 				
 						if (!dictionary.ContainsKey(entity.ID))
 						{
-							// The caller's own instance goes into the cache, not a clone. Later
-							// changes the caller makes to it show up in the cache.
-							dictionary.Add(entity.ID, entity);
+							// A clone of the caller's instance goes into the cache. Later changes
+							// the caller makes to it do not show up in the cache until saved.
+							dictionary.Add(entity.ID, entity.Clone());
 						}
 					}
 				}
@@ -454,9 +454,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 				
 						if (dictionary.ContainsKey(entity.ID))
 						{
-							// The cached object is replaced by the caller's instance, which shares
-							// state with the caller from then on.
-							dictionary[entity.ID] = entity;
+							// The cached object is replaced by a clone of the caller's instance,
+							// which shares no state with the caller.
+							dictionary[entity.ID] = entity.Clone();
 						}
 						else
 						{

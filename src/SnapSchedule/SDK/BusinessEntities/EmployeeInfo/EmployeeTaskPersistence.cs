@@ -319,11 +319,11 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 					if (this.UseDictionary)
 					{
 						Dictionary<int, EmployeeTask> dictionary = this.GetDictionary(connection);
-						// The cache keeps the caller's object itself, so later edits to it by the
-						// caller also change the cached entry.
+						// The cache keeps a clone of the caller's object, so later edits to it by
+						// the caller do not change the cached entry until saved.
 						if (!dictionary.ContainsKey(entity.ID))
 						{
-							dictionary.Add(entity.ID, entity);
+							dictionary.Add(entity.ID, entity.Clone());
 						}
 					}
 				}
@@ -351,9 +351,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 						Dictionary<int, EmployeeTask> dictionary = this.GetDictionary(connection);
 						if (dictionary.ContainsKey(entity.ID))
 						{
-							// The cached entry is replaced by the caller's instance, not by a
-							// clone.
-							dictionary[entity.ID] = entity;
+							// The cached entry is replaced by a clone of the caller's instance.
+							dictionary[entity.ID] = entity.Clone();
 						}
 						else
 						{

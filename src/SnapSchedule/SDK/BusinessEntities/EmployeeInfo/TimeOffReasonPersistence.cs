@@ -381,8 +381,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
                         Dictionary<int, TimeOffReason> dictionary = GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            // The cache keeps the caller's own object, not a copy.
-                            dictionary.Add(entity.ID, entity);
+                            // The cache keeps a copy of the caller's object.
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -413,8 +413,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
                         Dictionary<int, TimeOffReason> dictionary = GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // Replaces the cached entry with the caller's object, not a copy.
-                            dictionary[entity.ID] = entity;
+                            // Replaces the cached entry with a copy of the caller's object.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {

@@ -353,8 +353,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 						Dictionary<int, TimeOffRequest> dictionary = this.GetDictionary(connection);
 						if (!dictionary.ContainsKey(entity.ID))
 						{
-							// The cache keeps the caller's object itself, not a clone.
-							dictionary.Add(entity.ID, entity);
+							// The cache keeps a clone of the caller's object.
+							dictionary.Add(entity.ID, entity.Clone());
 						}
 					}
 				}
@@ -382,7 +382,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 						Dictionary<int, TimeOffRequest> dictionary = this.GetDictionary(connection);
 						if (dictionary.ContainsKey(entity.ID))
 						{
-							dictionary[entity.ID] = entity;
+							dictionary[entity.ID] = entity.Clone();
 						}
 						else
 						{

@@ -343,7 +343,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 					{
 						Dictionary<int, TimeOffSchedule> dictionary = GetDictionary( connection );
 						if ( !dictionary.ContainsKey( entity.ID ) )
-							dictionary.Add( entity.ID, entity );
+							dictionary.Add( entity.ID, entity.Clone() );
 					}
 				}
 			}
@@ -369,7 +369,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.EmployeeInfo
 						// The cache must already hold every stored ID, so a miss here fails
 						// validation instead of adding the entity.
 						if ( dictionary.ContainsKey( entity.ID ) )
-							dictionary[entity.ID] = entity;
+							dictionary[entity.ID] = entity.Clone();
 						else
 							ArgumentValidation.Fail( "Could not update TimeOffSchedule with ID={0} in dictionary.", entity.ID );
 					}

@@ -350,10 +350,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.FilterInfo {
 																if (this.UseDictionary) {
 																				Dictionary<int, FilterEntry> dictionary = this.GetDictionary(connection);
 																				if (!dictionary.ContainsKey(entity.ID)) {
-																				// The caller's own object is cached, not a clone.
+																				// A clone of the caller's object is cached.
 																				// Later changes to it by the caller are visible
-																				// through the cache.
-																				dictionary.Add(entity.ID, entity);
+																				// through the cache only once they are saved.
+																				dictionary.Add(entity.ID, entity.Clone());
 																				}
 																}
 												}
@@ -374,11 +374,11 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.FilterInfo {
 																if (this.UseDictionary) {
 																				Dictionary<int, FilterEntry> dictionary = this.GetDictionary(connection);
 																				if (dictionary.ContainsKey(entity.ID)) {
-																				// The caller's object replaces the cached one. An
+																				// A copy of the caller's object is now cached. An
 																				// entry absent from the cache after a successful
 																				// database update is reported through
 																				// ArgumentValidation.Fail.
-																				dictionary[entity.ID] = entity;
+																				dictionary[entity.ID] = entity.Clone();
                                                                                 } else {
                                                                                     ArgumentValidation.Fail("Could not update FilterEntry with ID={0} in dictionary.", entity.ID);
 																				}

@@ -271,7 +271,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
 					if (this.UseDictionary) {
 						Dictionary<int, DatabaseUpdateLog> dictionary = GetDictionary(connection);
 						if (!dictionary.ContainsKey(entity.ID)) {
-							dictionary.Add(entity.ID, entity);
+							dictionary.Add(entity.ID, entity.Clone());
 						}
 					}
 				}
@@ -293,8 +293,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
 					if (this.UseDictionary) {
 						Dictionary<int, DatabaseUpdateLog> dictionary = GetDictionary(connection);
 						if (dictionary.ContainsKey(entity.ID)) {
-							// Stores the caller's instance itself, not a clone.
-							dictionary[entity.ID] = entity;
+							// Stores a clone of the caller's instance.
+							dictionary[entity.ID] = entity.Clone();
 						}
                         else {
 							ArgumentValidation.Fail("Could not update DatabaseUpdateLog with ID={0} in dictionary.", entity.ID);

@@ -349,7 +349,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
                         Dictionary<int, SoftwareVersionHistory> dictionary = GetDictionary(connection);
 
                         if (!dictionary.ContainsKey(entity.ID))
-                            dictionary.Add(entity.ID, entity);
+                            dictionary.Add(entity.ID, entity.Clone());
                     }
                 }
             }
@@ -383,7 +383,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
                     {
                         Dictionary<int, SoftwareVersionHistory> dictionary = GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
-                            dictionary[entity.ID] = entity;
+                            dictionary[entity.ID] = entity.Clone();
                         else
                             ArgumentValidation.Fail("Could not update SoftwareVersionHistory with ID={0} in dictionary.", entity.ID);
                     }                   

@@ -534,9 +534,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
                         Dictionary<int, SynchronizationLogEntry> dictionary = GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            // The caller's instance is cached, not a clone. Later edits to it show
-                            // up in the cache.
-                            dictionary.Add(entity.ID, entity);
+                            // A clone of the caller's instance is cached. Later edits to it do not
+                            // show up in the cache until saved.
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -581,7 +581,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
                         if (dictionary.ContainsKey(entity.ID))
                         {
                             // This simply updates the in-memory copy of the entity...
-                            dictionary[entity.ID] = entity;
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {

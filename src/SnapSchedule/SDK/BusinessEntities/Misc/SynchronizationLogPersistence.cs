@@ -403,7 +403,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
 
 			            if (!dictionary.ContainsKey(entity.ID))
 			            {
-			                dictionary.Add(entity.ID, entity);
+			                dictionary.Add(entity.ID, entity.Clone());
 			            }
 			        }
 				}
@@ -432,7 +432,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.Misc
 
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            dictionary[entity.ID] = entity;
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {

@@ -394,10 +394,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
                     {
                         Dictionary<int, ShiftPatternEntry> dictionary = GetDictionary(connection);
 
-                        // The caller's own object goes into the cache, not a clone. Changes the
-                        // caller makes afterwards therefore show up in the cache before any Save.
+                        // A clone of the caller's object goes into the cache. Changes the caller
+                        // makes afterwards therefore do not show up in the cache until saved.
                         if (!dictionary.ContainsKey(entity.ID))
-                            dictionary.Add(entity.ID, entity);
+                            dictionary.Add(entity.ID, entity.Clone());
                     }
                 }
             }
@@ -429,10 +429,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
                     if (UseDictionary)
                     {
                         Dictionary<int, ShiftPatternEntry> dictionary = GetDictionary(connection);
-                        // The cache now holds the caller's instance too. A missing key after a
-                        // successful database update means the cache and the table disagree.
+                        // The cache now holds a copy of the caller's instance. A missing key after
+                        // a successful database update means the cache and the table disagree.
                         if (dictionary.ContainsKey(entity.ID))
-                            dictionary[entity.ID] = entity;
+                            dictionary[entity.ID] = entity.Clone();
                         else
                             ArgumentValidation.Fail("Could not update ShiftPatternEntry with ID={0} in dictionary.", entity.ID);
                     }                   

@@ -500,10 +500,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
 
 						if (dictionary.ContainsKey(entity.ID) == false)
 						{
-							// The cache holds the caller's own object here, not a clone.
+							// The cache holds a clone of the caller's object here.
 							dictionary.Add(
 								entity.ID,
-								entity);
+								entity.Clone());
 						}
 					}
 				}

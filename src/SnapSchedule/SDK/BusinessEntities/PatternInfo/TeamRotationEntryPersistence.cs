@@ -378,8 +378,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
 		}
 		/// <summary>
 		/// The order matters: CreateNewRecord, then write the columns, then SaveNewRecord, which
-		/// yields the new ID. The caller's own object goes into the cache, not a clone, so later
-		/// edits to it show in the cache until it is replaced.
+		/// yields the new ID. A clone of the caller's object goes into the cache, so later edits
+		/// to it do not show in the cache until saved.
 		/// </summary>
 		private bool Create(ConnectionWrapper connection, TeamRotationEntry entity)
 		{
@@ -401,7 +401,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
 						// This guard keeps Add from throwing if the new ID is already cached.
 						if(!dictionary.ContainsKey(entity.ID))
 						{
-							dictionary.Add(entity.ID, entity);
+							dictionary.Add(entity.ID, entity.Clone());
 						}
 					}
 				}
@@ -410,7 +410,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
 		}
 		/// <summary>
 		/// If the seek fails, this returns false and writes nothing. On success the cached entry is
-		/// replaced by the caller's object. A missing cache entry is reported through
+		/// replaced by a clone of the caller's object. A missing cache entry is reported through
 		/// ArgumentValidation.Fail.
 		/// </summary>
 		private bool Update(ConnectionWrapper connection, TeamRotationEntry entity)
@@ -430,7 +430,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
 						Dictionary<int, TeamRotationEntry> dictionary = this.GetDictionary(connection);
 						if(dictionary.ContainsKey(entity.ID))
 						{
-							dictionary[entity.ID]=entity;
+							dictionary[entity.ID]=entity.Clone();
 						}
 						else
 						{

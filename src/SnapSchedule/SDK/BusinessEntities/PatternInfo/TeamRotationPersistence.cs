@@ -555,10 +555,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
 
 						if (dictionary.ContainsKey(entity.ID) == false)
 						{
-							// The cache stores the caller's own object here, not a clone.
+							// The cache stores a clone of the caller's object here.
 							dictionary.Add(
 								entity.ID,
-								entity);
+								entity.Clone());
 						}
 					}
 				}
@@ -598,7 +598,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.PatternInfo
 
 						if (dictionary.ContainsKey(entity.ID))
 						{
-							dictionary[entity.ID] = entity;
+							dictionary[entity.ID] = entity.Clone();
 						}
 						else
 						{

@@ -358,9 +358,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                     if (UseDictionary)
                     {
                         Dictionary<int, OpenShiftAssignmentBid> dictionary = GetDictionary(connection);
-                        // The cache holds the caller's own instance, not a clone.
+                        // The cache holds a clone of the caller's instance.
                         if (!dictionary.ContainsKey(entity.ID))
-                            dictionary.Add(entity.ID, entity);
+                            dictionary.Add(entity.ID, entity.Clone());
                     }
                 }
             }
@@ -388,7 +388,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                         // An updated entity must already be cached. A miss means the cache and the
                         // table disagree.
                         if (dictionary.ContainsKey(entity.ID))
-                            dictionary[entity.ID] = entity;
+                            dictionary[entity.ID] = entity.Clone();
                         else
                             ArgumentValidation.Fail("Could not update OpenShiftAssignmentBid with ID={0} in dictionary.", entity.ID);
                     }

@@ -523,10 +523,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo {
                             Dictionary<Int32, OpenShiftAssignment> dictionary = GetDictionary(connection);
                             
                             if (! dictionary.ContainsKey(entity.ID)) {
-                                // The caller's own instance goes into the dictionary, not a clone.
-                                // Later edits to it therefore show up in the cached copy, although
-                                // reads hand out clones.
-                                dictionary.Add(entity.ID, entity);
+                                // A clone of the caller's instance goes into the dictionary.
+                                // Later edits to it reach the cache only when saved, and reads
+                                // hand out clones too.
+                                dictionary.Add(entity.ID, entity.Clone());
                             }
                     }
                 }
@@ -565,9 +565,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo {
                         Dictionary<Int32, OpenShiftAssignment> dictionary = GetDictionary(connection);
                         
                         if (dictionary.ContainsKey(entity.ID)) {
-                            // Replaces the cached entry with the caller's instance. An ID missing
-                            // from the dictionary is treated as an error.
-                            dictionary[entity.ID] = entity;
+                            // Replaces the cached entry with a copy of the caller's instance. An ID
+                            // missing from the dictionary is treated as an error.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else {
                             ArgumentValidation.Fail("Could not update OpenShiftAssignment with ID={0} in dictionary.", entity.ID);

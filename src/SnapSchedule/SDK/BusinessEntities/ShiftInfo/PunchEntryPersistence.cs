@@ -447,7 +447,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 						Dictionary<int, PunchEntry> dictionary = GetDictionary(connection);
 						if (!dictionary.ContainsKey(entity.ID))
 						{
-							dictionary.Add(entity.ID, entity);
+							dictionary.Add(entity.ID, entity.Clone());
 						}
 					}
 				}
@@ -474,7 +474,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 						Dictionary<int, PunchEntry> dictionary = GetDictionary(connection);
 						if (dictionary.ContainsKey(entity.ID))
 						{
-							dictionary[entity.ID] = entity;
+							dictionary[entity.ID] = entity.Clone();
 						}
 						else
 						{

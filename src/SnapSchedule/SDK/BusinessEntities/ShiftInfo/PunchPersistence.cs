@@ -497,7 +497,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 						Dictionary<int, Punch> dictionary = this.GetDictionary(connection);
 						if (!dictionary.ContainsKey(entity.ID))
 						{
-							dictionary.Add(entity.ID, entity);
+							dictionary.Add(entity.ID, entity.Clone());
 						}
 					}
 
@@ -539,7 +539,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 
 						if (dictionary.ContainsKey(entity.ID))
 						{
-							dictionary[entity.ID] = entity;
+							dictionary[entity.ID] = entity.Clone();
 						}
 						else
 						{

@@ -384,8 +384,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 						Dictionary<int, ShiftAssignment> dictionary = this.GetDictionary(connection);
 						if (!dictionary.ContainsKey(entity.ID))
 						{
-							// The cache keeps the caller's own instance, not a clone.
-							dictionary.Add(entity.ID, entity);
+							// The cache keeps a clone of the caller's instance.
+							dictionary.Add(entity.ID, entity.Clone());
 						}
 					}
 				}
@@ -410,7 +410,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 						Dictionary<int, ShiftAssignment> dictionary = this.GetDictionary(connection);
 						if (dictionary.ContainsKey(entity.ID))
 						{
-							dictionary[entity.ID] = entity;
+							dictionary[entity.ID] = entity.Clone();
 						}
 						else
 						{

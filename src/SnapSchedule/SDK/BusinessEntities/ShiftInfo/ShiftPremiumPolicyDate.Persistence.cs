@@ -329,8 +329,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                 result &= saveNewResult;
                 if (result)
                 {
-                    // The caller's own object goes into the cache, not a clone, so later edits to
-                    // it change the cached entry.
+                    // A clone of the caller's object goes into the cache, so later edits to it
+                    // do not change the cached entry until saved.
                     entity.ID = newEntityID;
                     entity.IsDirty = false;
                     if (this.UseDictionary)
@@ -338,7 +338,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                         Dictionary<int, ShiftPremiumPolicyDate> dictionary = this.GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID) == false)
                         {
-                            dictionary.Add(entity.ID, entity);
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -368,9 +368,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                         Dictionary<int, ShiftPremiumPolicyDate> dictionary = this.GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // The cached entry is replaced by the caller's object itself, not a
-                            // copy.
-                            dictionary[entity.ID] = entity;
+                            // The cached entry is replaced by a copy of the caller's object.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {

@@ -435,8 +435,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                         Dictionary<int, ShiftPremiumPolicy> dictionary = GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            // The caller's instance itself goes into the cache, not a clone.
-                            dictionary.Add(entity.ID, entity);
+                            // A clone of the caller's instance goes into the cache.
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -469,8 +469,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                         Dictionary<int, ShiftPremiumPolicy> dictionary = GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // Replaces the cached entity with the caller's instance, not a clone.
-                            dictionary[entity.ID] = entity;
+                            // Replaces the cached entity with a clone of the caller's instance.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {

@@ -348,9 +348,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 						Dictionary<int, ShiftPremiumPolicyShift> d = GetDictionary(connection);
 						if (d.ContainsKey(entity.ID) == false)
 						{
-							// The cache keeps the caller's own instance, not a clone, so later
-							// edits to it show up in Read results before any save.
-							d.Add(entity.ID, entity);
+							// The cache keeps a clone of the caller's instance, so later edits to
+							// it do not show up in Read results until it is saved.
+							d.Add(entity.ID, entity.Clone());
 						}
 					}
 				}
@@ -380,9 +380,9 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
 						Dictionary<int, ShiftPremiumPolicyShift> d = GetDictionary(connection);
 						if (d.ContainsKey(entity.ID))
 						{
-							// The caller's instance replaces the cached one directly, as in
+							// A clone of the caller's instance replaces the cached one, as in
 							// Create.
-							d[entity.ID] = entity;
+							d[entity.ID] = entity.Clone();
 						}
 						else
 						{

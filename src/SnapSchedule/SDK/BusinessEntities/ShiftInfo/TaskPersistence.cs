@@ -419,8 +419,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                 success &= resultset.SaveNewRecord(out key);
                 if (success)
                 {
-                    // The key comes from SaveNewRecord. The caller's own object, not a copy, goes
-                    // into the cache, so later changes to it show up in the cache.
+                    // The key comes from SaveNewRecord. A copy of the caller's object goes into
+                    // the cache, so later changes to it do not show up in the cache until saved.
                     entity.ID = key;
                     entity.IsDirty = false;
                     if (this.UseDictionary)
@@ -430,7 +430,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                         Dictionary<int, Task> dictionary = this.GetDictionary(connection);
                         if (!dictionary.ContainsKey(entity.ID))
                         {
-                            dictionary.Add(entity.ID, entity);
+                            dictionary.Add(entity.ID, entity.Clone());
                         }
                     }
                 }
@@ -457,8 +457,8 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ShiftInfo
                         Dictionary<int, Task> dictionary = this.GetDictionary(connection);
                         if (dictionary.ContainsKey(entity.ID))
                         {
-                            // The cache entry is replaced with the caller's object itself.
-                            dictionary[entity.ID] = entity;
+                            // The cache entry is replaced with a copy of the caller's object.
+                            dictionary[entity.ID] = entity.Clone();
                         }
                         else
                         {
