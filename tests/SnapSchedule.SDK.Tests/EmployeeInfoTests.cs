@@ -74,7 +74,9 @@ namespace SnapSchedule.SDK.Tests
                 ann.EmployeeTasks.Add(new EmployeeTask(stock));
                 ann.AvailabilitySchedules.Add(Weekly(DayOfWeek.Monday, 8, 17));
                 ann.AvailabilitySchedules.Add(Weekly(DayOfWeek.Tuesday, 9, 12));
+                DateTime beforeCreate = DateTime.Now;
                 Assert.True(session.EmployeeDataManager.SaveEmployee(ann));
+                DateTime afterCreate = DateTime.Now;
                 Employee bob = new Employee() { Code = "BOB", Name = "Bob" };
                 bob.PictureInfo.Picture = new Bitmap(1, 1);
                 bob.EmployeeSkills.Add(new EmployeeSkill(forklift));
@@ -93,6 +95,7 @@ namespace SnapSchedule.SDK.Tests
                 read.EmployeeTasks.Find(t => t.Task.ID == stock.ID).MarkedForDeletion = true;
                 read.AvailabilitySchedules.Find(a => a.DayOfWeek == DayOfWeek.Tuesday).MarkedForDeletion = true;
                 Assert.True(session.EmployeeDataManager.SaveEmployee(read));
+                read.Name = "not saved";
                 bob = session.EmployeeDataManager.ReadEmployee("BOB");
                 bob.MarkedForDeletion = true;
                 Assert.True(session.EmployeeDataManager.SaveEmployee(bob));
@@ -124,6 +127,7 @@ namespace SnapSchedule.SDK.Tests
                 {
                     check(session);
                     Employee discarded = session.EmployeeDataManager.ReadEmployee(ann.ID);
+                    Assert.InRange(discarded.DateCreated, beforeCreate.AddMilliseconds(-1), afterCreate);
                     discarded.EmployeeTasks.Add(new EmployeeTask(stock));
                     Assert.True(session.EmployeeDataManager.SaveEmployee(discarded));
                 }
