@@ -167,8 +167,10 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.ReportInfo
             Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.ReportTemplate.FileData, entity.FileData);
             Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.ReportTemplate.DefaultFileData, entity.DefaultFileData);
             // LastUpdated takes the local clock at the moment of writing; DateCreated does so only
-            // for inserts and otherwise keeps the stored value. The entity's own values are not written.
-            Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.ReportTemplate.DateCreated, entity.ID == 0 ? DateTime.Now : Sql.ReadDateTime(resultset, TORSATRA.SnapSchedule.SDK.Schema.ReportTemplate.DateCreated));
+            // for inserts, and an update leaves the stored value. The entity's own values are not
+            // written.
+            if (entity.ID == 0)
+                Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.ReportTemplate.DateCreated, DateTime.Now);
             Sql.Write(resultset, TORSATRA.SnapSchedule.SDK.Schema.ReportTemplate.LastUpdated, DateTime.Now);
         }
 
