@@ -250,6 +250,7 @@ namespace SnapSchedule.SDK.Tests
                 }
                 AppUser alice = session.AppUserDataManager.ReadAppUser(ids[1]);
                 Assert.Equal("Manager", alice.AppUserRole.Description);
+                Assert.False(alice.IsDirty);
                 Assert.Equal("alice@example.com", alice.ContactInfo.EmailAddress);
                 alice.Notes = "admin";
                 alice.IsActive = false;
@@ -267,6 +268,7 @@ namespace SnapSchedule.SDK.Tests
                     Assert.Equal("admin", users[0].Notes);
                     Assert.False(users[0].IsActive);
                     Assert.Equal("Manager", users[1].AppUserRole.Description);
+                    Assert.False(users[1].IsDirty);
                     Assert.Equal("carol!", session.AppUserDataManager.ReadAppUser(ids[0]).Password);
                     Assert.Equal(0, session.AppUserDataManager.ReadAppUser(ids[2]).ID);
                 }

@@ -90,10 +90,11 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
                 foreach (AppUser appUser in appUsers)
                 {
                     // A user whose role ID is not found keeps its existing role object. Assigning
-                    // through the property marks the user dirty.
+                    // through the property marks the user dirty, so a freshly read user is cleared here.
                     if (appUserRolesDictionary.ContainsKey(appUser.AppUserRole.ID))
                     {
                         appUser.AppUserRole = appUserRolesDictionary[appUser.AppUserRole.ID];
+                        appUser.IsDirty = false;
                     }
                 }
             }
