@@ -296,7 +296,9 @@ namespace SnapSchedule.SDK.Tests
                 Assert.Equal("Role 0", first.Description);
                 first.Privileges3 = 7;
                 first.Notes = "changed";
+                DateTime beforeUpdate = DateTime.Now;
                 Assert.True(session.AppUserRoleDataManager.SaveAppUserRole(first));
+                Assert.InRange(session.AppUserRoleDataManager.ReadAppUserRole(ids[0]).LastUpdated, beforeUpdate, DateTime.Now);
                 AppUserRole second = session.AppUserRoleDataManager.ReadAppUserRole(ids[1]);
                 second.MarkedForDeletion = true;
                 Assert.True(session.AppUserRoleDataManager.SaveAppUserRole(second));

@@ -211,7 +211,7 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
         {
 			// ID is not written. On create it comes back from SaveNewRecord, and on update it is
 			// the seek key. DateCreated is set to the current local time on create only, and
-			// LastUpdated on every write. The entity's own date properties are left unchanged.
+			// LastUpdated on every write. The entity takes the same dates, so that its cached copy matches.
 			Sql.Write(resultset, Schema.AppUserRole.Description, entity.Description);
 			Sql.Write(resultset, Schema.AppUserRole.Privileges1, entity.Privileges1);
 			Sql.Write(resultset, Schema.AppUserRole.Privileges2, entity.Privileges2);
@@ -219,9 +219,14 @@ namespace TORSATRA.SnapSchedule.SDK.BusinessEntities.BusinessInfo
 			Sql.Write(resultset, Schema.AppUserRole.Privileges4, entity.Privileges4);
 			Sql.Write(resultset, Schema.AppUserRole.Privileges5, entity.Privileges5);
 			Sql.Write(resultset, Schema.AppUserRole.Notes, entity.Notes);
+			System.DateTime now = System.DateTime.Now;
 			if (entity.ID == 0)
-				Sql.Write(resultset, Schema.AppUserRole.DateCreated, System.DateTime.Now);
-			Sql.Write(resultset, Schema.AppUserRole.LastUpdated, System.DateTime.Now);
+			{
+				entity.DateCreated = now;
+				Sql.Write(resultset, Schema.AppUserRole.DateCreated, now);
+			}
+			entity.LastUpdated = now;
+			Sql.Write(resultset, Schema.AppUserRole.LastUpdated, now);
         }
 		# endregion Private Methods
 
